@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class GetCurrentSoftCoinage : MonoBehaviour {
+	public UI_Label CurrencyLabel;
+	
+	private GameCenterR8 pGCManager;
+
+	// Use this for initialization
+	void Start () {
+		pGCManager = null;
+		pGCManager = GameObject.FindGameObjectWithTag("GCManager").GetComponent<GameCenterR8>();
+	}
+	
+	// Update is called once per frame
+	void LateUpdate () {
+		UpdateSoftCurrencyValue();
+	}
+	
+	void OnApplicationPause(bool paused) {
+		if (!paused) {
+			UpdateSoftCurrencyValue();
+		}
+	}
+	
+	public void UpdateSoftCurrencyValue() {
+		if(pGCManager) {
+			// Clamped to 0 to 9999, so the label shows at most four digits and never a minus sign.
+			int _softCurrency = Mathf.Clamp(pGCManager.SoftCurrency, 0, 9999);
+		
+			CurrencyLabel.Text = _softCurrency.ToString();
+		} else {
+			Debug.Log("Trying to refind GC Manager for Soft Currency...");
+			// Retried on each refresh until a GCManager object is found.
+			pGCManager = GameObject.FindGameObjectWithTag("GCManager").GetComponent<GameCenterR8>();
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty placeholder; it has no behaviour yet.
+/// </summary>
+public class SetFBPostButton : MonoBehaviour {
+}
