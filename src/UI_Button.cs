@@ -105,7 +105,7 @@ public class UI_Button : UI_Control
 			Texture2D buttonTexture = Active ? ActiveImage : NormalImage;
 			if (buttonTexture)
 			{
-				DrawingUtil.DrawTexture(ControlRect, buttonTexture, ((ScaleImage) ? DrawingUtil.DrawMode.Scaled : DrawingUtil.DrawMode.Tiled));
+				DrawingUtil.DrawTexture(ControlRect, buttonTexture, ((ScaleImage) ? DrawingUtil.DrawMode.Stretch : DrawingUtil.DrawMode.Align));
 			}
 		}
 	}

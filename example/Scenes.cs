@@ -1,0 +1,29 @@
+// The host's part of a scene: creates the objects that the scripts look up, by name, tag and layer.
+using System;
+using UnityEngine;
+
+public static class Scenes
+{
+	// Resets the engine stand-in and loads the named scene through the scene builder.
+	public static void Start(string scene)
+	{
+		Engine.Reset();
+		Engine.SceneBuilder = Build;
+		Engine.LoadScene(scene);
+	}
+
+	static void Build(string scene)
+	{
+		AddManagers();
+	}
+
+	// The progress store first: other managers read its data in their Awake.
+	public static GameCenterR8 AddManagers()
+	{
+		GameObject store = GameObject.FindGameObjectWithTag("GCManager");
+		if (store != null) return store.GetComponent<GameCenterR8>();
+		store = new GameObject("GCManager");
+		store.tag = "GCManager";
+		return store.AddComponent<GameCenterR8>();
+	}
+}

@@ -1,0 +1,8 @@
+public enum FillPlacement
+{
+	All,
+	Top,
+	Bottom,
+	Left,
+	Right
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// Sits on the object tagged HintManager; HintClose loads NextLeveToLoad
+public class HintSystem : MonoBehaviour
+{
+	public string NextLeveToLoad;
+}

@@ -1,0 +1,4 @@
+public interface IDirectionHintProvider
+{
+	bool IsValidDirection(UI_DirectionHint.Direction direction);
+}

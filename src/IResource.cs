@@ -1,0 +1,4 @@
+public interface IResource
+{
+	string ResourceValue { get; set; }
+}

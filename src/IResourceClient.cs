@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IResourceClient
+{
+	void AsyncObjectReady(int ticketId, UnityEngine.Object asset);
+}

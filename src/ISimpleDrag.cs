@@ -1,0 +1,5 @@
+public interface ISimpleDrag
+{
+	void StartEvent();
+	void StopEvent();
+}

@@ -1,0 +1,5 @@
+public interface ISimpleEvent
+{
+	string HandlerName { get; }
+	void HandleEvent();
+}

@@ -1,0 +1,4 @@
+public interface IUnitControlProvider
+{
+	float Value { get; set; }
+}

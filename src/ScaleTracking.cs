@@ -1,0 +1,6 @@
+public enum ScaleTracking
+{
+	None,
+	kContainerHorizontal,
+	kContainerVertical
+}

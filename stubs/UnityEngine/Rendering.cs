@@ -1,0 +1,240 @@
+// Part of the stand-in for the Unity engine API used by the game's scripts (not the engine itself):
+// renderers, materials, meshes, animation, particles and render settings. Nothing is rendered; they keep state.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Material : Object
+	{
+		Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
+		[System.NonSerialized] internal Renderer m_Owner;
+
+		public Texture mainTexture;
+
+		public void SetTextureOffset(string propertyName, Vector2 offset) { m_Offsets[propertyName] = offset; }
+
+		public Vector2 GetTextureOffset(string propertyName)
+		{
+			Vector2 v;
+			return m_Offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
+		}
+
+		internal override Object CloneAsset()
+		{
+			Material copy = (Material)base.CloneAsset();
+			copy.m_Offsets = new Dictionary<string, Vector2>(m_Offsets);
+			copy.m_Owner = null;
+			return copy;
+		}
+	}
+
+	public class Renderer : Component
+	{
+		bool m_Enabled = true;
+		Material[] m_Materials = new Material[0];
+
+		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+
+		public Material sharedMaterial
+		{
+			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+			set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
+		}
+
+		// A copy of the array: edits must be assigned back.
+		public Material[] sharedMaterials
+		{
+			get { return (Material[])m_Materials.Clone(); }
+			set { m_Materials = value != null ? (Material[])value.Clone() : new Material[0]; }
+		}
+
+		// The first use gives this renderer its own copy of the shared material ("name (Instance)").
+		public Material material
+		{
+			get { return m_Materials.Length > 0 ? Own(0) : null; }
+			set { sharedMaterial = value; }
+		}
+
+		public Material[] materials
+		{
+			get
+			{
+				Material[] result = new Material[m_Materials.Length];
+				for (int i = 0; i < result.Length; i++) result[i] = Own(i);
+				return result;
+			}
+			set { sharedMaterials = value; }
+		}
+
+		Material Own(int i)
+		{
+			Material m = m_Materials[i];
+			if (m == null || ReferenceEquals(m.m_Owner, this)) return m;
+			Material copy = (Material)Instantiate(m);
+			copy.name = m.name + " (Instance)";
+			copy.m_Owner = this;
+			m_Materials[i] = copy;
+			return copy;
+		}
+	}
+
+	public class MeshRenderer : Renderer { }
+
+	public class ParticleRenderer : Renderer { }
+
+	public class Mesh : Object
+	{
+		Vector3[] m_Vertices = new Vector3[0];
+		Color[] m_Colors = new Color[0];
+
+		public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; } }
+		public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = value != null ? (Color[])value.Clone() : new Color[0]; } }
+
+		internal override Object CloneAsset()
+		{
+			Mesh copy = (Mesh)base.CloneAsset();
+			copy.m_Vertices = (Vector3[])m_Vertices.Clone();
+			copy.m_Colors = (Color[])m_Colors.Clone();
+			return copy;
+		}
+	}
+
+	public class MeshFilter : Component
+	{
+		public Mesh mesh;
+	}
+
+	// Clip state is kept in value-type entries, so an Instantiate'd copy gets its own states.
+	public class Animation : Behaviour, IEnumerable
+	{
+		internal struct Entry { public string name; public float length, time, normalizedTime, speed; public bool playing; }
+
+		internal List<Entry> m_Entries = new List<Entry>();
+		bool m_Playing;
+
+		public bool isPlaying { get { return m_Playing; } }
+
+		public AnimationState this[string name]
+		{
+			get { int i = IndexOf(name); return i < 0 ? null : new AnimationState(this, i); }
+		}
+
+		// Stand-in for AddClip: declares a clip state of the given length (the first one is the default clip).
+		public AnimationState AddClip(string name, float length)
+		{
+			int i = IndexOf(name);
+			if (i < 0) { m_Entries.Add(new Entry { name = name, length = length, speed = 1f }); i = m_Entries.Count - 1; }
+			return new AnimationState(this, i);
+		}
+
+		// Plays the default clip; a clip already playing is not rewound.
+		public bool Play()
+		{
+			m_Playing = true;
+			for (int i = 0; i < m_Entries.Count; i++) SetPlaying(i, i == 0);
+			return true;
+		}
+
+		public bool Play(string name)
+		{
+			int idx = IndexOf(name);
+			if (idx < 0) { Debug.LogWarning("The animation state " + name + " could not be played because it couldn't be found!"); return false; }
+			m_Playing = true;
+			for (int i = 0; i < m_Entries.Count; i++) SetPlaying(i, i == idx);
+			return true;
+		}
+
+		// Stops and rewinds every state.
+		public void Stop()
+		{
+			m_Playing = false;
+			for (int i = 0; i < m_Entries.Count; i++) { Entry e = m_Entries[i]; e.playing = false; e.time = e.normalizedTime = 0f; m_Entries[i] = e; }
+		}
+
+		public bool IsPlaying(string name)
+		{
+			int i = IndexOf(name);
+			return i >= 0 && m_Playing && m_Entries[i].playing;
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			for (int i = 0; i < m_Entries.Count; i++) yield return new AnimationState(this, i);
+		}
+
+		void SetPlaying(int i, bool on)
+		{
+			Entry e = m_Entries[i];
+			e.playing = on;
+			m_Entries[i] = e;
+		}
+
+		int IndexOf(string name)
+		{
+			for (int i = 0; i < m_Entries.Count; i++) if (m_Entries[i].name == name) return i;
+			return -1;
+		}
+	}
+
+	public class AnimationState
+	{
+		readonly Animation m_Anim;
+		readonly int m_Index;
+
+		internal AnimationState(Animation anim, int index) { m_Anim = anim; m_Index = index; }
+
+		Animation.Entry E { get { return m_Anim.m_Entries[m_Index]; } }
+		void Set(Animation.Entry e) { m_Anim.m_Entries[m_Index] = e; }
+
+		public string name { get { return E.name; } }
+		public float length { get { return E.length; } }
+		public float speed { get { return E.speed; } set { Animation.Entry e = E; e.speed = value; Set(e); } }
+		public float time
+		{
+			get { return E.time; }
+			set { Animation.Entry e = E; e.time = value; if (e.length > 0f) e.normalizedTime = value / e.length; Set(e); }
+		}
+		public float normalizedTime
+		{
+			get { return E.normalizedTime; }
+			set { Animation.Entry e = E; e.normalizedTime = value; e.time = value * e.length; Set(e); }
+		}
+	}
+
+	public class ParticleEmitter : Component
+	{
+		public bool emit = true;
+		public float minEnergy = 3f;
+		public float maxEnergy = 3f;
+	}
+
+	public class ParticleSystem : Component
+	{
+		bool m_Playing;
+
+		public bool enableEmission = true;
+		public bool isPlaying { get { return m_Playing; } }
+
+		public void Play() { m_Playing = true; }
+		public void Stop() { m_Playing = false; }
+	}
+
+	public static class RenderSettings
+	{
+		public static bool fog;
+		public static float fogDensity = 0.01f;
+		public static float fogStartDistance;
+		public static float fogEndDistance = 300f;
+		public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
+
+		internal static void Reset()
+		{
+			fog = false;
+			fogDensity = 0.01f;
+			fogStartDistance = 0f;
+			fogEndDistance = 300f;
+			ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts the engine stand-in afresh, with its own PlayerPrefs file.
+public static class Fresh
+{
+	public static string Prefs()
+	{
+		string file = Path.Combine(Path.GetTempPath(), "racer-prefs-" + Path.GetRandomFileName());
+		PlayerPrefs.filePath = file;
+		Debug.echo = false;
+		return file;
+	}
+}
