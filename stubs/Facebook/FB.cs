@@ -11,7 +11,7 @@ using UnityEngine;
 public delegate void InitDelegate();
 public delegate void FacebookDelegate(FBResult result);
 
-public enum HttpMethod { GET, POST, DELETE }
+public enum HttpMethod { GET, POST }
 
 public class FBResult
 {
@@ -86,7 +86,7 @@ public static class FB
 		if (!IsInitialized)
 			throw new InvalidOperationException("FB.Init() has not been called");
 		IsLoggedIn = true;
-		Reply(callback, null, new Dictionary<string, object> { { "user_id", LocalUserId } }, null);
+		Reply(callback, null, null, null);
 	}
 
 	public static void Logout()
@@ -133,9 +133,8 @@ public static class FB
 		else if (method == HttpMethod.GET && parts.Length == 2 && parts[1] == "picture")
 		{
 			User user;
-			string id = parts[0] == "me" ? LocalUserId : parts[0];
-			if (!s_Users.TryGetValue(id, out user) || user.Picture == null)
-				Reply(callback, "No picture for user " + id, null, null);
+			if (!s_Users.TryGetValue(parts[0], out user) || user.Picture == null)
+				Reply(callback, "No picture for user " + parts[0], null, null);
 			else
 				Reply(callback, null, null, user.Picture);
 		}

@@ -1,5 +1,5 @@
 // A stand-in for Steamworks.NET (the C# wrapper of the Steam API), with only what src/SteamPower.cs calls:
-// a local Steam client with in-memory leaderboards. SteamAPI.Init signs in one local user; before Init (and
+// a local Steam client with in-memory leaderboards. SteamAPI.Init signs in one local user (it fails while ClientRunning is false); before Init (and
 // after Shutdown) calls fail as on a machine without Steam: they return invalid handles. Each API call returns
 // a new SteamAPICall_t; its result reaches the CallResult Set for it on the next SteamAPI.RunCallbacks().
 // Leaderboards live for the process (SteamAPI.Reset clears them for tests).
@@ -14,15 +14,10 @@ namespace Steamworks
 	public enum ELeaderboardDataRequest
 	{
 		k_ELeaderboardDataRequestGlobal = 0,
-		k_ELeaderboardDataRequestGlobalAroundUser = 1,
-		k_ELeaderboardDataRequestFriends = 2,
-		k_ELeaderboardDataRequestUsers = 3,
 	}
 
 	public enum ELeaderboardUploadScoreMethod
 	{
-		k_ELeaderboardUploadScoreMethodNone = 0,
-		k_ELeaderboardUploadScoreMethodKeepBest = 1,
 		k_ELeaderboardUploadScoreMethodForceUpdate = 2,
 	}
 
@@ -45,14 +40,12 @@ namespace Steamworks
 	{
 		public ulong m_SteamLeaderboardEntries;
 		public SteamLeaderboardEntries_t(ulong value) { m_SteamLeaderboardEntries = value; }
-		public override string ToString() { return m_SteamLeaderboardEntries.ToString(); }
 	}
 
 	public struct CSteamID
 	{
 		public ulong m_SteamID;
 		public CSteamID(ulong value) { m_SteamID = value; }
-		public override string ToString() { return m_SteamID.ToString(); }
 	}
 
 	public struct LeaderboardEntry_t
@@ -71,8 +64,6 @@ namespace Steamworks
 
 	public struct LeaderboardScoresDownloaded_t
 	{
-		public const int k_iCallback = 1105;
-		public SteamLeaderboard_t m_hSteamLeaderboard;
 		public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries;
 		public int m_cEntryCount;
 	}
@@ -112,15 +103,11 @@ namespace Steamworks
 		APIDispatchDelegate m_Func;
 		SteamAPICall_t m_hAPICall = SteamAPICall_t.Invalid;
 
-		public static CallResult<T> Create(APIDispatchDelegate func = null) { return new CallResult<T>(func); }
-
-		public CallResult(APIDispatchDelegate func = null) { m_Func = func; }
+		public static CallResult<T> Create(APIDispatchDelegate func) { return new CallResult<T> { m_Func = func }; }
 
 		// Listens for the result of hAPICall; a CallResult waits for one call at a time, so this drops the previous one.
-		public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
+		public void Set(SteamAPICall_t hAPICall)
 		{
-			if (func != null)
-				m_Func = func;
 			if (m_hAPICall.m_SteamAPICall != 0)
 				SteamAPI.Unlisten(m_hAPICall, this);
 			m_hAPICall = hAPICall;
@@ -131,12 +118,7 @@ namespace Steamworks
 		internal override void OnRunCallResult(object result)
 		{
 			m_hAPICall = SteamAPICall_t.Invalid;
-			if (m_Func == null)
-				return;
-			if (result is T)
-				m_Func((T)result, false);
-			else
-				m_Func(default(T), true);	// the call was of another kind: no result of this type
+			m_Func((T)result, false);
 		}
 	}
 
@@ -150,10 +132,13 @@ namespace Steamworks
 		static readonly List<KeyValuePair<ulong, object>> s_Completed = new List<KeyValuePair<ulong, object>>();
 		static readonly Dictionary<ulong, CallResult> s_Listeners = new Dictionary<ulong, CallResult>();
 
+		// False runs as on a machine where Steam is not running: Init fails. Reset sets it back.
+		public static bool ClientRunning = true;
+
 		public static bool Init()
 		{
-			s_bInitialized = true;
-			return true;
+			s_bInitialized = ClientRunning;
+			return s_bInitialized;
 		}
 
 		public static void Shutdown()
@@ -186,6 +171,7 @@ namespace Steamworks
 		public static void Reset()
 		{
 			Shutdown();
+			ClientRunning = true;
 			SteamUserStats.ClearLeaderboards();
 			s_nNextCall = 1;
 		}
@@ -242,13 +228,10 @@ namespace Steamworks
 
 	public static class SteamUserStats
 	{
-		const int k_cLeaderboardDetailsMax = 64;
-
 		class Entry
 		{
 			public CSteamID User;
 			public int Score;
-			public int[] Details;
 			public long Order;	// when the score was set: ties rank the earlier one first
 		}
 
@@ -273,14 +256,12 @@ namespace Steamworks
 
 		static readonly List<Leaderboard> s_Leaderboards = new List<Leaderboard>();	// handle = index + 1
 		static readonly Dictionary<ulong, LeaderboardEntry_t[]> s_Downloads = new Dictionary<ulong, LeaderboardEntry_t[]>();
-		static readonly Dictionary<ulong, int[][]> s_DownloadDetails = new Dictionary<ulong, int[][]>();
 		static ulong s_nNextDownload = 1;
 		static long s_nNextOrder = 1;
 
 		internal static void FreeDownloads()
 		{
 			s_Downloads.Clear();
-			s_DownloadDetails.Clear();
 		}
 
 		internal static void ClearLeaderboards()
@@ -302,21 +283,19 @@ namespace Steamworks
 		{
 			if (!SteamAPI.s_bInitialized)
 				return SteamAPICall_t.Invalid;
-			LeaderboardFindResult_t result = new LeaderboardFindResult_t();
-			if (!string.IsNullOrEmpty(pchLeaderboardName) && pchLeaderboardName.Length <= 128)
+			int index = s_Leaderboards.FindIndex(b => b.Name == pchLeaderboardName);
+			if (index < 0)
 			{
-				int index = s_Leaderboards.FindIndex(b => b.Name == pchLeaderboardName);
-				if (index < 0)
-				{
-					s_Leaderboards.Add(new Leaderboard { Name = pchLeaderboardName });
-					index = s_Leaderboards.Count - 1;
-				}
-				result.m_hSteamLeaderboard = new SteamLeaderboard_t((ulong)index + 1);
-				result.m_bLeaderboardFound = 1;
+				s_Leaderboards.Add(new Leaderboard { Name = pchLeaderboardName });
+				index = s_Leaderboards.Count - 1;
 			}
+			LeaderboardFindResult_t result = new LeaderboardFindResult_t();
+			result.m_hSteamLeaderboard = new SteamLeaderboard_t((ulong)index + 1);
+			result.m_bLeaderboardFound = 1;
 			return SteamAPI.Complete(result);
 		}
 
+		// ForceUpdate: the local user's score becomes nScore, better or not. Score details are not kept.
 		public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardUploadScoreMethod eLeaderboardUploadScoreMethod, int nScore, int[] pScoreDetails, int cScoreDetailsCount)
 		{
 			if (!SteamAPI.s_bInitialized)
@@ -325,49 +304,35 @@ namespace Steamworks
 			result.m_hSteamLeaderboard = hSteamLeaderboard;
 			result.m_nScore = nScore;
 			Leaderboard board = Find(hSteamLeaderboard);
-			bool keepBest = eLeaderboardUploadScoreMethod == ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest;
-			bool force = eLeaderboardUploadScoreMethod == ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate;
-			if (board == null || (!keepBest && !force) || cScoreDetailsCount < 0 || cScoreDetailsCount > k_cLeaderboardDetailsMax
-				|| (cScoreDetailsCount > 0 && (pScoreDetails == null || pScoreDetails.Length < cScoreDetailsCount)))
+			if (board == null)
 			{
-				SteamAPI.Warn("UploadLeaderboardScore: invalid leaderboard, method or details");
+				SteamAPI.Warn("UploadLeaderboardScore: invalid leaderboard handle");
 				return SteamAPI.Complete(result);	// m_bSuccess = 0
 			}
 
 			int previousRank = board.RankOf(SteamAPI.LocalUser);
 			Entry entry = previousRank > 0 ? board.Entries[previousRank - 1] : null;
-			if (entry == null || force || nScore > entry.Score)
+			if (entry == null)
 			{
-				if (entry == null)
-				{
-					entry = new Entry { User = SteamAPI.LocalUser };
-					board.Entries.Add(entry);
-					result.m_bScoreChanged = 1;
-				}
-				else if (entry.Score != nScore)
-					result.m_bScoreChanged = 1;
-				entry.Score = nScore;
-				entry.Details = new int[cScoreDetailsCount];
-				if (cScoreDetailsCount > 0)
-					Array.Copy(pScoreDetails, entry.Details, cScoreDetailsCount);
-				entry.Order = s_nNextOrder++;
-				board.Rank();
+				entry = new Entry { User = SteamAPI.LocalUser };
+				board.Entries.Add(entry);
 			}
+			result.m_bScoreChanged = (byte)(previousRank == 0 || entry.Score != nScore ? 1 : 0);
+			entry.Score = nScore;
+			entry.Order = s_nNextOrder++;
+			board.Rank();
 			result.m_bSuccess = 1;
 			result.m_nGlobalRankPrevious = previousRank;
 			result.m_nGlobalRankNew = board.RankOf(SteamAPI.LocalUser);
 			return SteamAPI.Complete(result);
 		}
 
-		// Global: ranks nRangeStart..nRangeEnd (1 = best). GlobalAroundUser: ranks relative to the local user's
-		// (e.g. -4..5), nothing if the user has no score. Friends: the user and friends (this client has no
-		// friends), range ignored. Users is not a request for this call: nothing.
+		// Global: ranks nRangeStart..nRangeEnd (1 = best).
 		public static SteamAPICall_t DownloadLeaderboardEntries(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardDataRequest eLeaderboardDataRequest, int nRangeStart, int nRangeEnd)
 		{
 			if (!SteamAPI.s_bInitialized)
 				return SteamAPICall_t.Invalid;
 			LeaderboardScoresDownloaded_t result = new LeaderboardScoresDownloaded_t();
-			result.m_hSteamLeaderboard = hSteamLeaderboard;
 			Leaderboard board = Find(hSteamLeaderboard);
 			if (board == null)
 			{
@@ -375,45 +340,20 @@ namespace Steamworks
 				return SteamAPI.Complete(result);
 			}
 
-			int first = 0, last = -1;	// ranks, inclusive
-			int userRank = board.RankOf(SteamAPI.LocalUser);
-			switch (eLeaderboardDataRequest)
-			{
-			case ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal:
-				first = nRangeStart;
-				last = nRangeEnd;
-				break;
-			case ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser:
-				if (userRank > 0)
-				{
-					first = userRank + nRangeStart;
-					last = userRank + nRangeEnd;
-				}
-				break;
-			case ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends:
-				first = last = userRank;
-				break;
-			}
-			first = Math.Max(first, 1);
-			last = Math.Min(last, board.Entries.Count);
-
 			List<LeaderboardEntry_t> entries = new List<LeaderboardEntry_t>();
-			List<int[]> details = new List<int[]>();
-			for (int rank = first; rank <= last; rank++)
+			for (int rank = Math.Max(nRangeStart, 1); rank <= Math.Min(nRangeEnd, board.Entries.Count); rank++)
 			{
 				Entry e = board.Entries[rank - 1];
 				entries.Add(new LeaderboardEntry_t { m_steamIDUser = e.User, m_nGlobalRank = rank, m_nScore = e.Score });
-				details.Add((int[])e.Details.Clone());
 			}
 			ulong handle = s_nNextDownload++;
 			s_Downloads[handle] = entries.ToArray();
-			s_DownloadDetails[handle] = details.ToArray();
 			result.m_hSteamLeaderboardEntries = new SteamLeaderboardEntries_t(handle);
 			result.m_cEntryCount = entries.Count;
 			return SteamAPI.Complete(result);
 		}
 
-		// pDetails receives the entry's first detail (0 if none or cDetailsMax is 0).
+		// pDetails is 0: no score details are kept.
 		public static bool GetDownloadedLeaderboardEntry(SteamLeaderboardEntries_t hSteamLeaderboardEntries, int index, out LeaderboardEntry_t pLeaderboardEntry, out int pDetails, int cDetailsMax)
 		{
 			pLeaderboardEntry = default(LeaderboardEntry_t);
@@ -421,15 +361,7 @@ namespace Steamworks
 			LeaderboardEntry_t[] entries;
 			if (!SteamAPI.s_bInitialized || !s_Downloads.TryGetValue(hSteamLeaderboardEntries.m_SteamLeaderboardEntries, out entries))
 				return false;
-			if (index < 0 || index >= entries.Length)
-			{
-				SteamAPI.Warn("GetDownloadedLeaderboardEntry: index out of range");
-				return false;
-			}
 			pLeaderboardEntry = entries[index];
-			int[] details = s_DownloadDetails[hSteamLeaderboardEntries.m_SteamLeaderboardEntries][index];
-			if (cDetailsMax > 0 && details.Length > 0)
-				pDetails = details[0];
 			return true;
 		}
 

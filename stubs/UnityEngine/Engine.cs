@@ -46,6 +46,7 @@ namespace UnityEngine
 			Resources.Reset();
 			LayerMask.Reset();
 			RenderSettings.Reset();
+			Social.Reset();
 		}
 
 		// Destroys what the last scene held (all but DontDestroyOnLoad objects) and builds the named one.
