@@ -15,6 +15,8 @@ public class UI_ContentList : UI_Control
         // With no items LastIndex is -1, and Mathf.Clamp returns the minimum of 0 then, so Index
         // stays 0 even though the list is empty.
         Index = Mathf.Clamp(Index, 0, LastIndex());
+        // Drawn only while there is an item at Index to show
+        ManagerInf.RequiresDraw = NumItems() > 0;
         ListUpdate();
     }
 

@@ -31,9 +31,9 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject go in s_Objects) { go.m_Destroyed = true; go.m_Active = false; }
+			foreach (GameObject go in s_Objects) { go.m_Destroyed = true; go.m_Active = false; foreach (Component c in go.m_Components) c.m_Destroyed = true; }
 			s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Destroys.Clear(); s_Mouse.Clear();
-			Drawn.Clear(); Exceptions.Clear();
+			Drawn.Clear(); Exceptions.Clear(); Debug.Logged.Clear();
 			s_PendingLevel = null;
 			SceneBuilder = null;
 			CreatingAssets = false;
