@@ -15,7 +15,11 @@ public static class Scenes
 	static void Build(string scene)
 	{
 		AddManagers();
+		if (Array.IndexOf(Menus, scene) < 0) RaceScene.Build(scene);
 	}
+
+	// Scenes that are not races; any other name is a race ("Tutorial" with the tutorial's rules).
+	static readonly string[] Menus = { "Menu", "HighScore", "Garage" };
 
 	// The progress store first: other managers read its data in their Awake.
 	public static GameCenterR8 AddManagers()

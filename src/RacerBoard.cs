@@ -478,7 +478,7 @@ public class RacerBoard : MonoBehaviour
 			
 			// A nonzero CurrentScore means the run continues from a previous level; it is consumed
 			// and zeroed here.
-			if(pGCManager.CurrentScore != 0)
+			if(pGCManager.CurrentScore != 0 && Application.loadedLevelName != "Tutorial")
 			{
 				mScore = pGCManager.CurrentScore;
 				// A carried-over score is taken back out of TotalScore, because DoStats adds the
@@ -2973,7 +2973,7 @@ public class RacerBoard : MonoBehaviour
 					mActiveRefuelPrefabFx = newFx;
 				}
 				
-				pGCManager.TotalRefuels++;	
+				pGCManager.FuelPickups++;	
 			}
 		}
 		
