@@ -307,4 +307,140 @@ public class UiTests
 		Assert.Equal(new[] { "Label \"after\" (0,30,100,20)" }, Drawn());
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void AMultiActionWithAnUnknownChoiceDoesNothing()
+	{
+		Manager();
+		UI_Button go = Add<UI_Button>("Go", 0, 0, 100, 50);
+		GameObject panel = new GameObject("Panel");
+		UI_MultiAction multi = Beside<UI_MultiAction>(go, "Go");
+		multi.Objects = new[] { panel };
+		multi.Choice = "Explode";
+		Engine.Frame();
+		Click(50, 25);
+		Assert.True(panel.activeSelf);
+		Assert.IsType<System.ArgumentException>(Engine.Exceptions.Single());
+
+		multi.Choice = "ToggleActivate";
+		Click(50, 25);
+		Assert.False(panel.activeSelf);
+	}
+
+	[Fact]
+	public void AnImageKeepsItsTextureWhenTheResourceIsNotATexture()
+	{
+		Manager();
+		Resources.Register("car", Tex("car"));
+		Resources.Register("song", new AudioClip("song", 1f));
+		UI_Image image = Add<UI_Image>("Image", 0, 0, 40, 40);
+		image.Resource = "car";
+		Engine.Frame();
+		image.Resource = "song";
+		Engine.Frame();
+		Assert.Equal(new[] { "DrawTexture car (0,0,40,40)" }, Drawn());
+		Assert.Contains("UI_Image: ERROR: Resource not an image - song", Debug.Logged);
+	}
+
+	[Fact]
+	public void ADragPastTheAreaClampsTheValueToOne()
+	{
+		Manager();
+		UI_Container track = Add<UI_Container>("Track", 0, 0, 120, 20);
+		UI_DragImage knob = Add<UI_DragImage>("Knob", 0, 0, 20, 20, 0, track);
+		knob.DragArea = track;
+		knob.UnitMax = 100;
+		Engine.Frame();
+		Mouse(EventType.MouseDown, 10, 10);
+		Mouse(EventType.MouseDrag, 115, 10);
+		Engine.Frame();
+		Assert.Equal(1f, knob.Value);
+		Mouse(EventType.MouseDrag, 1, 10);
+		Engine.Frame();
+		Assert.Equal(0f, knob.Value);
+	}
+
+	// Issue 3: the project's own scrolling container, direction hints, button variants and fade
+	static UI_ScrollingContainer Pages(out UI_Button second)
+	{
+		UI_ScrollingContainer pages = Add<UI_ScrollingContainer>("Pages", 0, 0, 200, 100);
+		pages.LockAmount = 200;
+		Button("First", 0, 0, 0, pages);
+		second = Button("Second", 300, 0, 0, pages);
+		return pages;
+	}
+
+	[Fact]
+	public void AScrollSnapsToThePageAndClicksHitWhereChildrenAreDrawn()
+	{
+		Manager();
+		UI_Button second;
+		UI_ScrollingContainer pages = Pages(out second);
+		Engine.Frame();
+		Mouse(EventType.MouseDown, 150, 50);
+		Mouse(EventType.MouseDrag, 40, 50);
+		Mouse(EventType.MouseUp, 40, 50);
+		Engine.RunSeconds(1f);
+		Assert.Equal(-200f, pages.CurrentOffset.x);
+		Assert.Contains("DrawTexture Second (100,0,100,50)", Drawn());
+
+		Click(150, 25);
+		Assert.Equal(new[] { 1, 0 }, new[] { Clicks("Second"), Clicks("First") });
+	}
+
+	[Fact]
+	public void DirectionHintsShowOnlyWhereTheContentCanStillScroll()
+	{
+		Manager();
+		UI_Button second;
+		UI_ScrollingContainer pages = Pages(out second);
+		GameObject hints = new GameObject("Hints");
+		hints.SetActive(false);
+		UI_DirectionHint hint = hints.AddComponent<UI_DirectionHint>();
+		hint.HintProvider = pages.gameObject;
+		hint.LeftHint = Add<UI_Box>("Left", 0, 0, 10, 10).gameObject;
+		hint.RightHint = Add<UI_Box>("Right", 190, 0, 10, 10).gameObject;
+		hints.SetActive(true);
+		Engine.RunSeconds(0.5f);
+		Assert.Equal(new[] { false, true }, new[] { hint.LeftHint, hint.RightHint }.Select(h => h.GetComponent<UI_Control>().IsVisible));
+
+		pages.LockTarget.x = -200;
+		pages.Force();
+		Engine.RunSeconds(0.5f);
+		Assert.Equal(new[] { true, false }, new[] { hint.LeftHint, hint.RightHint }.Select(h => h.GetComponent<UI_Control>().IsVisible));
+	}
+
+	[Fact]
+	public void ToggleAndTouchButtonsFireTheEventBesideThem()
+	{
+		Manager();
+		GameObject panel = new GameObject("Panel");
+		UI_Button[] buttons = { Add<UI_ToggleButton>("Toggle", 0, 0, 100, 50), Add<UI_TouchArea>("Touch", 0, 100, 100, 50) };
+		foreach (UI_Button b in buttons)
+		{
+			UI_CommonEvents toggle = Beside<UI_CommonEvents>(b, "Toggle");
+			toggle.Action = UI_CommonEvents.Actions.ToggleActivate;
+			toggle.ToggleGameObject = panel;
+		}
+		Engine.Frame();
+		Click(50, 25);
+		Assert.False(panel.activeSelf);
+		Click(50, 125);
+		Assert.True(panel.activeSelf);
+	}
+
+	[Fact]
+	public void TheSceneFadeEnds()
+	{
+		Fresh.Prefs();
+		Engine.Reset();
+		NewFade fade = new GameObject("Fade").AddComponent<NewFade>();
+		fade.FadeTime = 0.5f;
+		Engine.Frame();
+		Assert.True(fade.IsFading());
+		Assert.Single(Drawn());
+		Engine.RunSeconds(0.5f);
+		Assert.False(fade.IsFading());
+		Assert.Empty(Drawn());
+	}
 }
