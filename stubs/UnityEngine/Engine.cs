@@ -46,6 +46,7 @@ namespace UnityEngine
 			Resources.Reset();
 			LayerMask.Reset();
 			RenderSettings.Reset();
+			GUI.Reset();
 			Social.Reset();
 		}
 
@@ -121,9 +122,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
 				if (!Running(mb) || FindMessage(mb.GetType(), "OnGUI") == null) continue;
-				GUI.matrix = Matrix4x4.identity;
-				GUI.color = Color.white;
-				GUI.enabled = true;
+				GUI.BeginOnGUI();
 				mb.Send("OnGUI");
 			}
 		}

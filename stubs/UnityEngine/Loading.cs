@@ -57,7 +57,6 @@ namespace UnityEngine
 		internal AssetBundleRequest(Object asset) { this.asset = asset; }
 		public Object asset { get; private set; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 	}
 
 	// Done at once: a bundle the host registered under the URL, else a file:// URL read from disk; any other URL fails.
@@ -76,16 +75,13 @@ namespace UnityEngine
 			if (url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 			{
 				string path = url.Substring(7);
-				try { bytes = File.ReadAllBytes(path); text = System.Text.Encoding.UTF8.GetString(bytes); }
-				catch (Exception) { error = "Couldn't open file " + path; }
+				if (!File.Exists(path)) error = "Couldn't open file " + path;
 				return;
 			}
 			error = "network unavailable in this stand-in: " + url;
 		}
 
 		public string error { get; private set; }
-		public string text { get; private set; }
-		public byte[] bytes { get; private set; }
 		public AssetBundle assetBundle { get; private set; }
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
