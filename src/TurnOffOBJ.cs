@@ -1,8 +1,11 @@
 using UnityEngine;
 
-public class TurnOffOBJ : MonoBehaviour {
+public class TurnOffOBJ : MonoBehaviour, ISimpleEvent {
 	
+	public string Name;
 	public GameObject theObject;
+
+	public string HandlerName { get { return Name; } }
 
 	/// <summary>
 	/// Hides theObject and its whole subtree. theObject must be assigned, or SetActive throws.
