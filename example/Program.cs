@@ -66,7 +66,7 @@ public static class Program
 
 	// Taps the block the car drives into next while it does not join up, leads off the board or away from the target;
 	// after each round of four taps it asks less of the block.
-	static void Steer(RacerBoard board)
+	public static void Steer(RacerBoard board)
 	{
 		AI_CAR car = board.Car;
 		if (!car.Drive || car.Crashed || car.CurrentCube == null || board.Paused || --s_Wait > 0) return;
