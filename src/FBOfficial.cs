@@ -12,9 +12,6 @@ public class FBOfficial : MonoBehaviour {
 	// Profile pictures by user id; a user without one has no entry.
 	public Dictionary<string, Texture> friendImages = new Dictionary<string, Texture>();
 
-	const string GAME_NAME	= "Racer8";
-	const string GAME_LINK	= "http://www.evvetec.com";
-
 	int m_nPostedScore = 0;
 
 	void Awake()
@@ -130,15 +127,15 @@ public class FBOfficial : MonoBehaviour {
 			}
 		}
 
-		string message = "I scored " + BestScore() + " in " + GAME_NAME + ". Can you beat it?";
-		FB.AppRequest(message, friends.Count > 0 ? friends.ToArray() : null, GAME_NAME + " Challenge", OnSent);
+		string message = "I scored " + BestScore() + ". Can you beat it?";
+		FB.AppRequest(message, friends.Count > 0 ? friends.ToArray() : null, "Challenge", OnSent);
 	}
 
 	// Posts the best score to the player's feed.
 	public void Brag()
 	{
-		string description = "I just scored " + BestScore() + " in " + GAME_NAME + "!";
-		FB.Feed(GAME_LINK, GAME_NAME, description, FBManager.ICON_URL, OnSent);
+		string description = "I just scored " + BestScore() + "!";
+		FB.Feed(FBManager.ICON_URL, "High score", description, FBManager.ICON_URL, OnSent);
 	}
 
 	void OnSent(FBResult result)

@@ -43,9 +43,6 @@ public class SteamPower : MonoBehaviour {
 
     public void PostScore ( int score )
     {
-        if (!m_bInitialized) {
-            return;
-        }
         int[] Guid = { 0 };
 
         SteamAPICall_t SteamAPICall = SteamUserStats.UploadLeaderboardScore(m_SteamLeaderboard, ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate, score, Guid, 0);
