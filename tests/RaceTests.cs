@@ -169,4 +169,38 @@ public class RaceTests
 		Assert.Equal(1, Store().TotalCrashes);
 		Assert.False(shop.m_bCoDriver);
 	}
+
+	[Fact]
+	public void MenusStayGatedUntilTheTutorialIsDone()
+	{
+		Fresh.Prefs();
+		Engine.Reset();
+		GameCenterR8 store = Scenes.AddManagers();
+		GameObject tutorial = new GameObject("Tutorial"), race = new GameObject("BUTTON_Race"), menu = new GameObject("MENU_Main");
+		GameObject shop = new GameObject("BUTTON_Shop"), tutorialButton = new GameObject("BUTTON_Tutorial");
+		tutorial.SetActive(false);
+		tutorialButton.SetActive(false);
+		GameObject gate = new GameObject("Gate");
+		gate.SetActive(false);
+		gate.transform.parent = menu.transform;
+		DoTutorial doTutorial = gate.AddComponent<DoTutorial>();
+		doTutorial.pTutorial = tutorial;
+		doTutorial.pRaceButton = race;
+		TutorialSwitch tutorialSwitch = new GameObject("Switch").AddComponent<TutorialSwitch>();
+		tutorialSwitch.ObjectList = new[] { shop };
+		tutorialSwitch.NegObjList = new[] { tutorialButton };
+
+		gate.SetActive(true);
+		Engine.Frame();
+		Assert.True(tutorial.activeSelf);
+		Assert.False(race.activeSelf);
+		Assert.False(menu.activeSelf);
+		Assert.False(shop.activeSelf);
+		Assert.True(tutorialButton.activeSelf);
+
+		store.mTutorialDone = true;
+		Engine.Frame();
+		Assert.True(shop.activeSelf);
+		Assert.False(tutorialButton.activeSelf);
+	}
 }
