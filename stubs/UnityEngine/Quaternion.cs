@@ -19,29 +19,26 @@ namespace UnityEngine
 		{
 			get
 			{
-				Vector3 c0, c1, c2;
-				Columns(out c0, out c1, out c2);
-				float sx = Mathf.Clamp(-c2.y, -1f, 1f);
-				float ex = (float)Math.Asin(sx), ey, ez;
-				if (Math.Abs(sx) < 0.99999f)
-				{
-					ey = (float)Math.Atan2(c2.x, c2.z);
-					ez = (float)Math.Atan2(c0.y, c1.y);
-				}
-				else
-				{
-					ey = (float)Math.Atan2(sx * c1.x, c0.x);
-					ez = 0f;
-				}
+				double X = x, Y = y, Z = z, W = w;
+				double m00 = 1 - 2 * (Y * Y + Z * Z), m01 = 2 * (X * Y - W * Z), m02 = 2 * (X * Z + W * Y);
+				double m10 = 2 * (X * Y + W * Z), m11 = 1 - 2 * (X * X + Z * Z), m12 = 2 * (Y * Z - W * X);
+				double m20 = 2 * (X * Z - W * Y), m22 = 1 - 2 * (X * X + Y * Y);
+				double cx = Math.Sqrt(m10 * m10 + m11 * m11);
+				double ex = Math.Atan2(-m12, cx);
+				// Looking straight up or down only y - z or y + z is defined, and z is taken as 0.
+				double ey = cx > 1E-06 ? Math.Atan2(m02, m22) : Math.Atan2(-m12 * m01, m00);
+				// z is what is left after undoing y and x, so that small errors in y are made up for.
+				double sX = Math.Sin(ex), cX = Math.Cos(ex), sY = Math.Sin(ey), cY = Math.Cos(ey);
+				double ez = Math.Atan2(cX * m10 + sX * (sY * m00 + cY * m20), cY * m00 - sY * m20);
 				return new Vector3(Degrees360(ex), Degrees360(ey), Degrees360(ez));
 			}
 		}
 
-		static float Degrees360(float radians)
+		static float Degrees360(double radians)
 		{
-			float d = radians * 57.29578f;
+			float d = (float)(radians * (180.0 / Math.PI));
 			if (d < 0f) d += 360f;
-			return d >= 360f ? d - 360f : d;
+			return d >= 360f ? d - 360f : (d == 0f ? 0f : d);
 		}
 
 		// Columns of the rotation matrix: the images of the x, y and z axes.
