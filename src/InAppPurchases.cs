@@ -222,7 +222,7 @@ public class InAppPurchases : MonoBehaviour
             Debug.Log("There is no Message panel -> InAppPurchases.cs");
             return false;
         }
-        GameObject pIcon = pADDONS.transform.FindChild("ICON_WaitTimer").gameObject;
+        GameObject pIcon = pADDONS.transform.FindChild("ICON_Wait").gameObject;
         
         if(! pIcon)
             return false;
