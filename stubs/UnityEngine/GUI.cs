@@ -124,8 +124,12 @@ namespace UnityEngine
 			Record("DrawTextureWithTexCoords " + TexName(image), position, " uv " + Fmt(texCoords));
 		}
 
+		// A press or drag on the slider sets the value at that point of its width.
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
 		{
+			Event e = Event.current;
+			if (e != null && (e.type == EventType.MouseDown || e.type == EventType.MouseDrag) && position.Contains(e.mousePosition))
+				value = leftValue + (rightValue - leftValue) * (e.mousePosition.x - position.x) / position.width;
 			Record("HorizontalSlider " + Num(value), position);
 			return value;
 		}
