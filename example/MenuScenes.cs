@@ -109,7 +109,7 @@ public static class MenuScenes
 
 	// The race's crash menu over a board that is not running: the car (crashed or out of fuel); the menu root, found
 	// by its tag, holds the hidden panel with the crashed model, the repair and fuel buttons, and the Continue button
-	// that ConfigurePurchases offers.
+	// that ConfigurePurchases offers unless the shop's message panel (Shop first) covers it.
 	public static GameObject CrashMenu()
 	{
 		RacerBoard board = Idle<RacerBoard>("Board", "GameBoard");

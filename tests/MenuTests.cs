@@ -231,17 +231,20 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void PriceEqualToTheBalanceBuysAnAddOnButNotACarOrAPaint()
+	public void PriceEqualToTheBalanceBuysAnAddOnOrACoinBagButNotACarOrAPaint()
 	{
 		Fresh.Prefs();
 		GameCenterR8 store = MenuScenes.Menu("Garage");
 		store.SoftCurrency = 500;
 		MenuScenes.Cars(0, 500);
-		MenuScenes.Shop(Item.INAPP_REPAIR);
+		MenuScenes.Shop(Item.INAPP_REPAIR, Item.INAPP_COIN_1);
 		MenuScenes.Garage();
 		Engine.RunFrames(2);
 		Press("MENU_Shop/INAPP_REPAIR/BUTTON_Purchase");
 		Assert.Equal(0, store.SoftCurrency);
+		store.SoftCurrency = 500;
+		Press("MENU_Shop/INAPP_COIN_1/BUTTON_Purchase");
+		Assert.Equal(100, store.SoftCurrency);
 
 		store.SoftCurrency = 500;
 		Press("CarMenu/SHOP_Car_02/BUY_Container/BUTTON_Purchase");
