@@ -4,7 +4,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the engine stand-in afresh, with its own PlayerPrefs file.
+// Each test starts the engine stand-in afresh, with its own PlayerPrefs file and the same random sequence.
 public static class Fresh
 {
 	public static string Prefs()
@@ -12,6 +12,7 @@ public static class Fresh
 		string file = Path.Combine(Path.GetTempPath(), "racer-prefs-" + Path.GetRandomFileName());
 		PlayerPrefs.filePath = file;
 		Debug.echo = false;
+		Random.InitState(1);
 		return file;
 	}
 }
