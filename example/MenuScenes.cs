@@ -19,27 +19,27 @@ public static class MenuScenes
 	// Results after a race: coin label, bonus award behind Continue, stats page, clear-save button.
 	public static void Results()
 	{
-		GameObject coins = Add("SoftCoins", "SOFTCURRENCY_LABEL", null);
+		GameObject coins = Scenes.Make("SoftCoins", "SOFTCURRENCY_LABEL", null);
 		coins.AddComponent<GetCurrentSoftCoinage>().CurrencyLabel = Label("LABEL_Coins", coins);
 
-		GameObject bonusMenu = Add("MENU_Bonus", null, null);
+		GameObject bonusMenu = Scenes.Make("MENU_Bonus", null, null);
 		bonusMenu.SetActive(false);
 		bonusMenu.AddComponent<GetBonusValue>().pBonusText = Label("TEXT_Bonus", bonusMenu);
 		UI_CommonEvents next = Button("BUTTON_Continue", null);
 		next.Action = UI_CommonEvents.Actions.SwitchActivate;
-		BonusPoints bonus = Add("Bonus", null, null).AddComponent<BonusPoints>();
+		BonusPoints bonus = Scenes.Make("Bonus", null, null).AddComponent<BonusPoints>();
 		bonus.BonusLevels = new int[] { 1000, 2500, 5000 };
 		bonus.BonusCoins = new int[] { 10, 25, 50 };
 		bonus.pButtonAction = next;
 		bonus.pBonusMenu = bonusMenu;
 
-		GameObject stats = Add("MENU_Stats", null, null);
+		GameObject stats = Scenes.Make("MENU_Stats", null, null);
 		stats.SetActive(false);
 		PopulateStats rows = stats.AddComponent<PopulateStats>();
 		foreach (string row in new string[] { "BestScore", "DistCovered", "TimeSpentDriving", "BonusPickups", "FuelPickups", "TotalCrashes",
 			"TotalOutOfFuel", "TotalRefuel", "TotalRepairs", "AvgBlocksTrav", "AvgTimePerLevel", "AvgScorePerLevel" })
 		{
-			GameObject panel = Add(row, null, stats);
+			GameObject panel = Scenes.Make(row, null, stats);
 			Label("TEXT_Value", panel);
 			typeof(PopulateStats).GetField(row).SetValue(rows, panel);
 		}
@@ -53,28 +53,28 @@ public static class MenuScenes
 	// The shop: the purchase manager, the message panel in MAIN_UI, and one row per add-on with its price and buy button.
 	public static void Shop(params InAppPurchases.BuyInAppActual[] items)
 	{
-		Add("InAppPurchaseManager", "InAppPurchaseManager", null).AddComponent<InAppPurchases>();
-		GameObject msg = Add("MENU_MSG", null, Add("MAIN_UI", "MAIN_UI", null));
+		Scenes.Make("InAppPurchaseManager", "InAppPurchaseManager", null).AddComponent<InAppPurchases>();
+		GameObject msg = Scenes.Make("MENU_MSG", null, Scenes.Make("MAIN_UI", "MAIN_UI", null));
 		msg.SetActive(false);
-		GameObject addons = Add("MENU_ADDONS", null, msg);
+		GameObject addons = Scenes.Make("MENU_ADDONS", null, msg);
 		Label("TEXT_Name", addons);
 		Label("TEXT_Description", addons);
-		Image("ICON_Wait", addons).gameObject.AddComponent<Animation>();
+		Scenes.Image("ICON_Wait", addons).gameObject.AddComponent<Animation>();
 		UI_CommonEvents ok = Button("BUTTON_OK", msg);
 		ok.Action = UI_CommonEvents.Actions.SwitchActivate;
 		ok.SwitchGameObjectOff = msg;
 
-		GameObject shop = Add("MENU_Shop", null, null);
+		GameObject shop = Scenes.Make("MENU_Shop", null, null);
 		shop.SetActive(false);
 		foreach (InAppPurchases.BuyInAppActual item in items)
 		{
-			GameObject row = Add(item.ToString(), ButtonTag(item), shop);
+			GameObject row = Scenes.Make(item.ToString(), ButtonTag(item), shop);
 			GetPricesForInAppPurchase price = row.AddComponent<GetPricesForInAppPurchase>();
 			price.purchaseType = item;
 			price.SoftPriceLabel = price.HardPriceLabel = Label("TEXT_Price", row);
-			Image("Icon_Coin", Add("MENU_ADDONS", null, row)).IsVisible = false;
-			Image("IMG_ON", row).tag = "IMG_ON";
-			Image("IMG_OFF", row).tag = "IMG_OFF";
+			Scenes.Image("Icon_Coin", Scenes.Make("MENU_ADDONS", null, row)).IsVisible = false;
+			Scenes.Image("IMG_ON", row).tag = "IMG_ON";
+			Scenes.Image("IMG_OFF", row).tag = "IMG_OFF";
 			Button<UI_ToggleButton>("BUTTON_Purchase", row, (UI_CommonEvents.ExtraAction)Enum.Parse(typeof(UI_CommonEvents.ExtraAction), "BuyInApp_" + ActionName(item)));
 		}
 		shop.AddComponent<SetPurchaseButtonStates>();
@@ -116,21 +116,21 @@ public static class MenuScenes
 		board.Car = Idle<AI_CAR>("Car", "AI_CAR");
 		board.Paused = true;
 
-		GameObject menu = Add("MENU_Crash", "MENU_CRASH", null);
-		GameObject panel = Add("PANEL_Crash", null, menu);
+		GameObject menu = Scenes.Make("MENU_Crash", "MENU_CRASH", null);
+		GameObject panel = Scenes.Make("PANEL_Crash", null, menu);
 		panel.SetActive(false);
-		Add("GarageCar", "GARAGE_MENU_CAR", panel).AddComponent<PopulateInitialMenuCrash>();
+		Scenes.Make("GarageCar", "GARAGE_MENU_CAR", panel).AddComponent<PopulateInitialMenuCrash>();
 		DeactivateIfNotNeeded needed = panel.AddComponent<DeactivateIfNotNeeded>();
-		needed.RepairButton = Add("BUTTON_Repair", null, panel);
+		needed.RepairButton = Scenes.Make("BUTTON_Repair", null, panel);
 		needed.RepairButton.AddComponent<UI_Container>();
-		needed.FuelButton = Add("BUTTON_Fuel", null, panel);
+		needed.FuelButton = Scenes.Make("BUTTON_Fuel", null, panel);
 		needed.FuelButton.AddComponent<UI_Container>();
 		ConfigurePurchases offer = panel.AddComponent<ConfigurePurchases>();
 		offer.PurchaseMode = InAppPurchases.BuyInAppActual.INAPP_REPAIR;
 		offer.ShopObject = panel;
 		offer.ContinueButton = Button("BUTTON_Continue", panel).gameObject;
 		offer.MessagePanel = GameObject.FindGameObjectWithTag("MAIN_UI").transform.Find("MENU_MSG").gameObject;
-		offer.ShopPanel = Add("PANEL_Shop", null, null);
+		offer.ShopPanel = Scenes.Make("PANEL_Shop", null, null);
 		offer.ShopPanel.SetActive(false);
 		Button("BUTTON_Back", panel, UI_CommonEvents.ExtraAction.KillCrashMenu);
 
@@ -144,7 +144,7 @@ public static class MenuScenes
 	// paint swaps.
 	public static CarManager Cars(params int[] prices)
 	{
-		GameObject go = Add("CarManager", "CarManager", null);
+		GameObject go = Scenes.Make("CarManager", "CarManager", null);
 		go.SetActive(false);
 		CarManager cars = go.AddComponent<CarManager>();
 		cars.mCarData = new AI_CAR[prices.Length];
@@ -164,10 +164,10 @@ public static class MenuScenes
 			info.mCarPaintMenuButtons = new Texture2D[] { Texture("PaintButton" + i + "0"), Texture("PaintButton" + i + "1") };
 			info.mCarPaintCost = new int[] { 0, 150 };
 			info.CarMenuModel = new GameObject("MenuModel" + i);
-			GameObject body = Add("Body", "AMPM_Car", info.CarMenuModel);
+			GameObject body = Scenes.Make("Body", "AMPM_Car", info.CarMenuModel);
 			body.AddComponent<MeshRenderer>().sharedMaterial = new Material();
 			body.AddComponent<GetCarSkin>();
-			GameObject night = Add("Body_PM", "Car_Menu", info.CarMenuModel);
+			GameObject night = Scenes.Make("Body_PM", "Car_Menu", info.CarMenuModel);
 			night.AddComponent<MeshRenderer>();
 			night.AddComponent<GetCarSkinAMPM>();
 			info.CarCrashMenuModel = new GameObject("CrashModel" + i);
@@ -186,20 +186,20 @@ public static class MenuScenes
 		Button<UI_TouchArea>("Button_Car", carRow, UI_CommonEvents.ExtraAction.Car_SwapModel);
 		Button("BUY_Container/BUTTON_Purchase", carRow, UI_CommonEvents.ExtraAction.Car_BuyNew);
 		GameObject paintRow = Row("PaintRow", 300f);
-		Image("Image_Paint", paintRow);
+		Scenes.Image("Image_Paint", paintRow);
 		Button("Button_paint", paintRow, UI_CommonEvents.ExtraAction.Car_Swap_Paint);
 		Button("BUY_Container/BUTTON_Purchase", paintRow, UI_CommonEvents.ExtraAction.Car_Buy_Paint);
 		Engine.CreatingAssets = false;
 
-		Add("CarMenu", "CarMenu", null).AddComponent<GenerateCarMenu>().CarMenuPrefab = carRow;
-		Add("CarPaintMenu", "CarPaintMenu", null).AddComponent<GenerateCarPaintMenu>().PaintMenuPrefab = paintRow;
-		Add("GarageCar", "GARAGE_MENU_CAR", null).AddComponent<PopulateInitialMenuCar>();
-		Image("ICON_Lock", null).tag = "MENU_LOCKICON";
-		GameObject desc = Add("CarDescription", "CAR_DESC", null);
+		Scenes.Make("CarMenu", "CarMenu", null).AddComponent<GenerateCarMenu>().CarMenuPrefab = carRow;
+		Scenes.Make("CarPaintMenu", "CarPaintMenu", null).AddComponent<GenerateCarPaintMenu>().PaintMenuPrefab = paintRow;
+		Scenes.Make("GarageCar", "GARAGE_MENU_CAR", null).AddComponent<PopulateInitialMenuCar>();
+		Scenes.Image("ICON_Lock", null).tag = "MENU_LOCKICON";
+		GameObject desc = Scenes.Make("CarDescription", "CAR_DESC", null);
 		Label("TEXT_Info", desc);
 		Label("TEXT_TITLE", desc);
 		desc.AddComponent<GetCarDescription>();
-		GameObject stats = Add("CarStats", "CAR_STATS", null);
+		GameObject stats = Scenes.Make("CarStats", "CAR_STATS", null);
 		GetCarStats carStats = stats.AddComponent<GetCarStats>();
 		carStats.pAccelText = Label("TEXT_Accel", stats);
 		carStats.pDecelText = Label("TEXT_Decel", stats);
@@ -213,11 +213,11 @@ public static class MenuScenes
 	// A prefab row: the name, picture, selection mark and the price panel whose purchase button the scripts set up.
 	static GameObject Row(string name, float x)
 	{
-		GameObject row = Add(name, null, null);
+		GameObject row = Scenes.Make(name, null, null);
 		row.AddComponent<UI_Container>().ControlPlacement = new Rect(x, 0f, 300f, 150f);
 		Label("TEXT_Name", row);
-		Image("Image_Selected", row);
-		GameObject buy = Add("BUY_Container", null, row);
+		Scenes.Image("Image_Selected", row);
+		GameObject buy = Scenes.Make("BUY_Container", null, row);
 		buy.AddComponent<UI_Container>().ControlPlacement = new Rect(100f, 0f, 200f, 150f);
 		Label("TEXT_Soft_Currency", buy);
 		return row;
@@ -226,7 +226,7 @@ public static class MenuScenes
 	// A menu root found by its tag, its buttons hidden until an action shows them.
 	static void Popup(string name, string tag, params UI_CommonEvents.ExtraAction[] buttons)
 	{
-		GameObject menu = Add(name, tag, null);
+		GameObject menu = Scenes.Make(name, tag, null);
 		foreach (UI_CommonEvents.ExtraAction action in buttons)
 			Button("BUTTON_" + action, menu, action).gameObject.SetActive(false);
 	}
@@ -235,22 +235,22 @@ public static class MenuScenes
 	// buttons that ActiveLevelButtons lights; the hint that loads the chosen level, the debug level slider (off).
 	public static AnimateLevelProg LevelMap(int stages, int levels)
 	{
-		GameObject map = Add("LevelMap", null, null);
+		GameObject map = Scenes.Make("LevelMap", null, null);
 		map.SetActive(false);
-		GameObject scroll = Add("MAP_Scroll", null, null);
+		GameObject scroll = Scenes.Make("MAP_Scroll", null, null);
 		scroll.AddComponent<UI_ScrollingContainer>().ControlPlacement = new Rect(0f, 0f, 1024f, 768f);
 		for (int s = 1; s <= stages; s++)
 		{
-			GameObject stage = Add("Stage_" + s, null, scroll);
+			GameObject stage = Scenes.Make("Stage_" + s, null, scroll);
 			stage.AddComponent<UI_Container>().ControlPlacement = new Rect(1024f * (s - 1), 0f, 1024f, 768f);
-			Add("Lock_Container", null, stage).AddComponent<UI_Container>();
-			Add("PLAYER_Container", null, stage).AddComponent<UI_Container>();
-			GameObject buttons = Add("MAP_Container", null, stage);
+			Scenes.Make("Lock_Container", null, stage).AddComponent<UI_Container>();
+			Scenes.Make("PLAYER_Container", null, stage).AddComponent<UI_Container>();
+			GameObject buttons = Scenes.Make("MAP_Container", null, stage);
 			buttons.AddComponent<UI_Container>().ControlPlacement = new Rect(0f, 0f, 1024f, 768f);
 			buttons.AddComponent<ActiveLevelButtons>();
 			for (int l = 1; l <= levels; l++)
 			{
-				UI_Button level = Add("Button_" + l.ToString("00"), null, buttons).AddComponent<UI_Button>();
+				UI_Button level = Scenes.Make("Button_" + l.ToString("00"), null, buttons).AddComponent<UI_Button>();
 				level.ControlPlacement = new Rect(100f * l, 300f + 20f * l, 80f, 80f);
 				level.IsEnabled = false;
 			}
@@ -259,9 +259,9 @@ public static class MenuScenes
 		prog.pScrollRoot = scroll;
 		map.SetActive(true);
 
-		Add("Hints", "HintManager", null).AddComponent<HintSystem>().NextLeveToLoad = "Race";
+		Scenes.Make("Hints", "HintManager", null).AddComponent<HintSystem>().NextLeveToLoad = "Race";
 		Button("BUTTON_HintClose", null, UI_CommonEvents.ExtraAction.HintClose);
-		Add("DebugLevel", null, null).AddComponent<DebugLoadLevel>();
+		Scenes.Make("DebugLevel", null, null).AddComponent<DebugLoadLevel>();
 		return prog;
 	}
 
@@ -269,13 +269,13 @@ public static class MenuScenes
 	public static void Boot(params string[] levels)
 	{
 		Menu("Menu");
-		Add("Loader", null, null).AddComponent<RandomLevelLoader>().LevelArray = levels;
+		Scenes.Make("Loader", null, null).AddComponent<RandomLevelLoader>().LevelArray = levels;
 	}
 
 	// A behaviour that is present but not running, as a board between races: found by its tag, not started.
 	static T Idle<T>(string name, string tag) where T : MonoBehaviour
 	{
-		GameObject go = Add(name, tag, null);
+		GameObject go = Scenes.Make(name, tag, null);
 		go.SetActive(false);
 		T script = go.AddComponent<T>();
 		script.enabled = false;
@@ -294,7 +294,7 @@ public static class MenuScenes
 	{
 		int cut = name.LastIndexOf('/');
 		if (cut >= 0) { parent = parent.transform.Find(name.Substring(0, cut)).gameObject; name = name.Substring(cut + 1); }
-		GameObject go = Add(name, null, parent);
+		GameObject go = Scenes.Make(name, null, parent);
 		bool root = parent == null || parent.GetComponent<UI_Container>() == null;
 		go.AddComponent<T>().ControlPlacement = root ? new Rect(824f, 40f * s_Slot++, 200f, 40f) : new Rect(0f, 0f, 100f, 100f);
 		UI_CommonEvents events = go.AddComponent<UI_CommonEvents>();
@@ -302,25 +302,9 @@ public static class MenuScenes
 		return events;
 	}
 
-	static GameObject Add(string name, string tag, GameObject parent)
-	{
-		GameObject go = new GameObject(name);
-		if (tag != null) go.tag = tag;
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
-	}
-
 	static UI_Label Label(string name, GameObject parent)
 	{
-		return Add(name, null, parent).AddComponent<UI_Label>();
-	}
-
-	// Unity gives an image's unset Resource an empty name, not null.
-	static UI_Image Image(string name, GameObject parent)
-	{
-		UI_Image image = Add(name, null, parent).AddComponent<UI_Image>();
-		image.Resource = "";
-		return image;
+		return Scenes.Make(name, null, parent).AddComponent<UI_Label>();
 	}
 
 	static Texture2D Texture(string name)

@@ -17,16 +17,16 @@ public static class RaceScene
 
 		Scenes.AddManagers();
 		if (GameObject.FindGameObjectWithTag("CarManager") == null) AddCarManager();
-		Tagged("GUI_FADE", "GUI_FADE").AddComponent<NewFade>();
+		Scenes.Make("GUI_FADE", "GUI_FADE", null).AddComponent<NewFade>();
 		if (GameObject.FindGameObjectWithTag("InAppPurchaseManager") == null)
-			Tagged("InAppPurchaseManager", "InAppPurchaseManager").AddComponent<InAppPurchases>();
-		if (GameObject.FindGameObjectWithTag("Steam") == null) Tagged("Steam", "Steam").AddComponent<SteamPower>();
+			Scenes.Make("InAppPurchaseManager", "InAppPurchaseManager", null).AddComponent<InAppPurchases>();
+		if (GameObject.FindGameObjectWithTag("Steam") == null) Scenes.Make("Steam", "Steam", null).AddComponent<SteamPower>();
 		new GameObject("UI_Manager").AddComponent<UI_Manager>();
 
-		GameObject boardObj = Tagged("Board", "GameBoard");
+		GameObject boardObj = Scenes.Make("Board", "GameBoard", null);
 		RacerBoard board = boardObj.AddComponent<RacerBoard>();
-		board.BoardRoot = Make("BoardRoot", boardObj);
-		board.BoardOthers = Make("BoardOthers", boardObj);
+		board.BoardRoot = Scenes.Make("BoardRoot", null, boardObj);
+		board.BoardOthers = Scenes.Make("BoardOthers", null, boardObj);
 		board.Grid = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Grid.txt")));
 		board.Levels = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Levels.txt")));
 		board.HOffset = new Vector3(100f, 0f, 0f);
@@ -41,24 +41,24 @@ public static class RaceScene
 		board.Multiplier = Label("TEXT_Multiplier", null);
 		board.CurrencyLabel = Label("TEXT_Coins", null);
 		board.TargetFlags = new UI_Image[3];
-		for (int i = 0; i < 3; i++) board.TargetFlags[i] = Image("IMAGE_Flag" + (i + 1), null);
-		board.FuelAlarmObj = Make("FuelAlarm", null);
+		for (int i = 0; i < 3; i++) board.TargetFlags[i] = Scenes.Image("IMAGE_Flag" + (i + 1), null);
+		board.FuelAlarmObj = Scenes.Make("FuelAlarm", null, null);
 		board.FuelAlarmObj.SetActive(false);
-		Make("fuel_arrow", null);
-		GameObject dial = Make("SpeedDial", null);
+		Scenes.Make("fuel_arrow", null, null);
+		GameObject dial = Scenes.Make("SpeedDial", null, null);
 		board.SpeedCtrlObj = dial.AddComponent<SpeedControl>();
-		board.SpeedCtrlObj.Arrow = Make("Arrow", dial);
+		board.SpeedCtrlObj.Arrow = Scenes.Make("Arrow", null, dial);
 		board.CrashedObj = Menu("MENU_Crashed", board, RacerEvents.Actions.Restart, RacerEvents.Actions.Continue);
 		board.OutOfFuelObj = Menu("MENU_OutOfFuel", board, RacerEvents.Actions.Restart, RacerEvents.Actions.Refuel);
 		board.WinScreen = Menu("MENU_Win", board, RacerEvents.Actions.NextLevel);
 
 		// Taps: a camera looking straight down on the board, and UI_MouseToMesh casting the tap into the scene.
-		GameObject camObj = Tagged("Main Camera", "MainCamera");
+		GameObject camObj = Scenes.Make("Main Camera", "MainCamera", null);
 		Camera cam = camObj.AddComponent<Camera>();
 		cam.cullingMask = ~(1 << TriggerLayer);
 		camObj.transform.position = new Vector3(0f, 600f, 0f);
 		camObj.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-		UI_MouseToMesh taps = Make("MouseToMesh", null).AddComponent<UI_MouseToMesh>();
+		UI_MouseToMesh taps = Scenes.Make("MouseToMesh", null, null).AddComponent<UI_MouseToMesh>();
 		taps.Camera = cam;
 		taps.MaxItemDistance = 1000f;
 
@@ -79,7 +79,7 @@ public static class RaceScene
 	static void AddCarManager()
 	{
 		// Built inactive so that CarManager.Awake finds its fields filled in, as a loaded scene does.
-		GameObject obj = Tagged("CarManager", "CarManager");
+		GameObject obj = Scenes.Make("CarManager", "CarManager", null);
 		obj.SetActive(false);
 		CarManager manager = obj.AddComponent<CarManager>();
 		AI_CAR car = AddCar(obj);
@@ -90,24 +90,24 @@ public static class RaceScene
 
 	static AI_CAR AddCar(GameObject parent)
 	{
-		GameObject obj = Make("Car", parent);
+		GameObject obj = Scenes.Make("Car", null, parent);
 		obj.tag = "AI_CAR";
 		obj.SetActive(false);
 		AI_CAR car = obj.AddComponent<AI_CAR>();
-		car.CarBody = Make("CarBody", obj);
-		Make("Body", car.CarBody);
-		car.Shadow = Make("Shadow", obj);
-		car.FrontLeftWheel = Make("FrontLeftWheel", car.CarBody);
-		car.FrontRightWheel = Make("FrontRightWheel", car.CarBody);
-		car.RearLeftWheel = Make("RearLeftWheel", car.CarBody);
-		car.RearRightWheel = Make("RearRightWheel", car.CarBody);
-		car.Lightleft = Make("Lightleft", obj);
-		car.LightRight = Make("LightRight", obj);
-		car.ExhaustEmitter = Make("ExhaustEmitter", car.CarBody).AddComponent<ParticleEmitter>();
+		car.CarBody = Scenes.Make("CarBody", null, obj);
+		Scenes.Make("Body", null, car.CarBody);
+		car.Shadow = Scenes.Make("Shadow", null, obj);
+		car.FrontLeftWheel = Scenes.Make("FrontLeftWheel", null, car.CarBody);
+		car.FrontRightWheel = Scenes.Make("FrontRightWheel", null, car.CarBody);
+		car.RearLeftWheel = Scenes.Make("RearLeftWheel", null, car.CarBody);
+		car.RearRightWheel = Scenes.Make("RearRightWheel", null, car.CarBody);
+		car.Lightleft = Scenes.Make("Lightleft", null, obj);
+		car.LightRight = Scenes.Make("LightRight", null, obj);
+		car.ExhaustEmitter = Scenes.Make("ExhaustEmitter", null, car.CarBody).AddComponent<ParticleEmitter>();
 		car.MovementEmitters = new ParticleEmitter[0];
-		car.CarObject = Make("CarObject", obj);
+		car.CarObject = Scenes.Make("CarObject", null, obj);
 		foreach (string sfx in new string[] { "SFX_Engine", "SFX_Skid", "SFX_Surface", "SFX_Splutter" })
-			Make(sfx, car.CarObject).AddComponent<AudioSource>();
+			Scenes.Make(sfx, null, car.CarObject).AddComponent<AudioSource>();
 		CarData data = obj.AddComponent<CarData>();
 		data.CarName = "Racer";
 		data.Acceleration = 0.45f;
@@ -157,7 +157,7 @@ public static class RaceScene
 
 		board.SlowDownTimer = new GameObject("SlowdownTimer");
 		board.SlowDownTimer.tag = "SlowdownTimer";
-		Make("TEXT_Timer", board.SlowDownTimer).AddComponent<UI_Label>();
+		Scenes.Make("TEXT_Timer", null, board.SlowDownTimer).AddComponent<UI_Label>();
 		Engine.CreatingAssets = false;
 	}
 
@@ -172,8 +172,8 @@ public static class RaceScene
 		tag.Type = type;
 		tag.Category = category;
 		block.AddComponent<RacerEvents>().Action = RacerEvents.Actions.RotateBlock;
-		Make("ROUTE", block).AddComponent<MeshRenderer>().enabled = false;
-		AI_Route route = Make("AI_Route", block).AddComponent<AI_Route>();
+		Scenes.Make("ROUTE", null, block).AddComponent<MeshRenderer>().enabled = false;
+		AI_Route route = Scenes.Make("AI_Route", null, block).AddComponent<AI_Route>();
 		// The car leaves the start block through its StartNode (the first route is driven inverted).
 		route.StartNode = type == BlockTag.GameType.Start ? exit : AI_Route.NodeLocation.Bottom;
 		route.EndNode = type == BlockTag.GameType.Start ? AI_Route.NodeLocation.Bottom : exit;
@@ -185,7 +185,7 @@ public static class RaceScene
 
 	static AI_Node Node(AI_Route route, AI_Route.NodeLocation at)
 	{
-		GameObject node = Make("Node" + at, route.gameObject);
+		GameObject node = Scenes.Make("Node" + at, null, route.gameObject);
 		Vector3[] ends = { new Vector3(0f, 0f, 50f), new Vector3(50f, 0f, 0f), new Vector3(0f, 0f, -50f), new Vector3(-50f, 0f, 0f) };
 		node.transform.localPosition = ends[(int)at];
 		return node.AddComponent<AI_Node>();
@@ -194,7 +194,7 @@ public static class RaceScene
 	// A trigger box on layer 11, crossed by the car's ray at ground level.
 	static TriggerAction Trigger(string name, GameObject parent)
 	{
-		GameObject obj = Make(name, parent);
+		GameObject obj = Scenes.Make(name, null, parent);
 		obj.layer = TriggerLayer;
 		BoxCollider box = obj.AddComponent<BoxCollider>();
 		box.isTrigger = true;
@@ -204,17 +204,17 @@ public static class RaceScene
 
 	static void AddTutorial()
 	{
-		GameObject popup = Make("MENU_Hint", null);
+		GameObject popup = Scenes.Make("MENU_Hint", null, null);
 		Label("TEXT_Hint", "TUTORIAL_HINT").transform.parent = popup.transform;
-		Image("IMAGE_Hint", popup).tag = "TUTORIAL_IMG";
-		UI_CommonEvents close = Make("BUTTON_HintClose", popup).AddComponent<UI_CommonEvents>();
+		Scenes.Image("IMAGE_Hint", popup).tag = "TUTORIAL_IMG";
+		UI_CommonEvents close = Scenes.Make("BUTTON_HintClose", null, popup).AddComponent<UI_CommonEvents>();
 		close.Name = "HintClose";
 		close.ExtraActions = new UI_CommonEvents.ExtraAction[] { UI_CommonEvents.ExtraAction.Game_TurnOffHint };
 		close.Action = UI_CommonEvents.Actions.SwitchActivate;
 		close.SwitchGameObjectOff = popup;
 		popup.SetActive(false);
 
-		TurorialManager tutorial = Tagged("TutorialManager", "TutorialManager").AddComponent<TurorialManager>();
+		TurorialManager tutorial = Scenes.Make("TutorialManager", "TutorialManager", null).AddComponent<TurorialManager>();
 		tutorial.PopupWindow = popup;
 		tutorial.TutorialText = new string[]
 		{
@@ -233,10 +233,10 @@ public static class RaceScene
 	// An end-of-run menu, hidden until RacerBoard shows it, with one button (RacerEvents) per action.
 	static GameObject Menu(string name, RacerBoard board, params RacerEvents.Actions[] actions)
 	{
-		GameObject menu = Make(name, null);
+		GameObject menu = Scenes.Make(name, null, null);
 		foreach (RacerEvents.Actions action in actions)
 		{
-			RacerEvents button = Make("BUTTON_" + action, menu).AddComponent<RacerEvents>();
+			RacerEvents button = Scenes.Make("BUTTON_" + action, null, menu).AddComponent<RacerEvents>();
 			button.Name = action.ToString();
 			button.Action = action;
 			button.BoardManager = board;
@@ -247,32 +247,8 @@ public static class RaceScene
 
 	static UI_Label Label(string name, string tag)
 	{
-		GameObject obj = Make(name, null);
-		if (tag != null) obj.tag = tag;
-		UI_Label label = obj.AddComponent<UI_Label>();
+		UI_Label label = Scenes.Make(name, tag, null).AddComponent<UI_Label>();
 		label.Text = string.Empty;
 		return label;
-	}
-
-	// A scene holds an unset string field as empty, not null (UI_Image reloads when Resource changes).
-	static UI_Image Image(string name, GameObject parent)
-	{
-		UI_Image image = Make(name, parent).AddComponent<UI_Image>();
-		image.Resource = string.Empty;
-		return image;
-	}
-
-	static GameObject Tagged(string name, string tag)
-	{
-		GameObject obj = new GameObject(name);
-		obj.tag = tag;
-		return obj;
-	}
-
-	static GameObject Make(string name, GameObject parent)
-	{
-		GameObject obj = new GameObject(name);
-		if (parent != null) obj.transform.parent = parent.transform;
-		return obj;
 	}
 }

@@ -66,8 +66,8 @@ public static class SceneLook
 		GameObject row = new GameObject("HiScore");
 		row.AddComponent<UI_Container>();
 		foreach (string label in new[] { "TEXT_POS", "TEXT_NAME", "TEXT_SCORE" })
-			Child(row, label).AddComponent<UI_Label>();
-		Child(row, "PLY_BG").AddComponent<UI_Image>();
+			Scenes.Make(label, null, row).AddComponent<UI_Label>();
+		Scenes.Make("PLY_BG", null, row).AddComponent<UI_Image>();
 		Engine.CreatingAssets = false;
 		return row;
 	}
@@ -99,12 +99,5 @@ public static class SceneLook
 		state.pButton.ActiveImage = on;
 		state.pButton.NormalImage = off;
 		return state;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
 	}
 }

@@ -30,4 +30,21 @@ public static class Scenes
 		store.tag = "GCManager";
 		return store.AddComponent<GameCenterR8>();
 	}
+
+	// A named object, tagged when a tag is given, under parent when one is given.
+	public static GameObject Make(string name, string tag, GameObject parent)
+	{
+		GameObject obj = new GameObject(name);
+		if (tag != null) obj.tag = tag;
+		if (parent != null) obj.transform.parent = parent.transform;
+		return obj;
+	}
+
+	// A scene holds an unset string field as empty, not null (UI_Image reloads when Resource changes).
+	public static UI_Image Image(string name, GameObject parent)
+	{
+		UI_Image image = Make(name, null, parent).AddComponent<UI_Image>();
+		image.Resource = string.Empty;
+		return image;
+	}
 }
