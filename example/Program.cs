@@ -25,16 +25,15 @@ public static class Program
 			if (board.Multiplier.Text != "") seen += " " + board.Multiplier.Text;
 			if (seen != last) Console.WriteLine("{0,6:0.0}s  {1}  fuel {2:0}", Time.time, seen, board.Car.mUIFuel);
 			last = seen;
-			string hint = Shown("MENU_Hint");
-			if (hint != null)
+			if (Shown("MENU_Hint"))
 			{
 				Console.WriteLine("{0,6:0.0}s  hint: {1} (board paused: {2})", Time.time, GameObject.FindGameObjectWithTag("TUTORIAL_HINT").GetComponent<UI_Label>().Text, board.Paused);
 				Engine.RunSeconds(1f);
-				Press(hint, "BUTTON_HintClose");
+				Press("MENU_Hint", "BUTTON_HintClose");
 			}
 			foreach (string menu in new string[] { "MENU_Crashed", "MENU_OutOfFuel", "MENU_Win" })
 			{
-				if (Shown(menu) == null) continue;
+				if (!Shown(menu)) continue;
 				Console.WriteLine("{0,6:0.0}s  {1} shown: {2}", Time.time, menu, menu == "MENU_Win" ? "level done, progress saved (level " + (store.CurrentLevel + 1) + " next, best " + store.BestScore + ")" : "the run ends");
 				if (menu == "MENU_Win") levelUps++; else ends++;
 				if (scene == "Tutorial" && menu == "MENU_Win") { levelUps = 2; break; }
@@ -48,10 +47,9 @@ public static class Program
 			+ "; tutorial done " + store.mTutorialDone + "; best score " + store.BestScore);
 	}
 
-	static string Shown(string menu)
+	static bool Shown(string menu)
 	{
-		GameObject obj = GameObject.Find(menu);
-		return obj != null ? menu : null;
+		return GameObject.Find(menu) != null;
 	}
 
 	// A button press reaches the button's ISimpleEvent.

@@ -96,10 +96,7 @@ public class FBOfficial : MonoBehaviour {
 
 		scores = (List<object>) result.ResultDictionary["data"];
 		foreach (object obj in scores)
-		{
-			Dictionary<string, object> user = (Dictionary<string, object>) ((Dictionary<string, object>) obj)["user"];
-			RequestPicture((string) user["id"]);
-		}
+			RequestPicture(UserId(obj));
 		m_bGotScores = true;
 	}
 
@@ -120,11 +117,8 @@ public class FBOfficial : MonoBehaviour {
 		if (scores != null)
 		{
 			foreach (object obj in scores)
-			{
-				string id = (string) ((Dictionary<string, object>) ((Dictionary<string, object>) obj)["user"])["id"];
-				if (id != FB.UserId)
-					friends.Add(id);
-			}
+				if (UserId(obj) != FB.UserId)
+					friends.Add(UserId(obj));
 		}
 
 		string message = "I scored " + BestScore() + ". Can you beat it?";
@@ -144,6 +138,12 @@ public class FBOfficial : MonoBehaviour {
 			Debug.Log("FB send failed: " + result.Error);
 		else
 			Debug.Log("FB sent");
+	}
+
+	// The user id of one entry of scores.
+	static string UserId(object score)
+	{
+		return (string) ((Dictionary<string, object>) ((Dictionary<string, object>) score)["user"])["id"];
 	}
 
 	int BestScore()

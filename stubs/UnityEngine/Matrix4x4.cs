@@ -20,18 +20,6 @@ namespace UnityEngine
 			}
 		}
 
-		// Scales a point, then rotates it, then translates it.
-		internal static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-		{
-			Vector3 c0 = q * new Vector3(s.x, 0f, 0f), c1 = q * new Vector3(0f, s.y, 0f), c2 = q * new Vector3(0f, 0f, s.z);
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = c0.x; m.m01 = c1.x; m.m02 = c2.x; m.m03 = pos.x;
-			m.m10 = c0.y; m.m11 = c1.y; m.m12 = c2.y; m.m13 = pos.y;
-			m.m20 = c0.z; m.m21 = c1.z; m.m22 = c2.z; m.m23 = pos.z;
-			m.m33 = 1f;
-			return m;
-		}
-
 		public Vector3 MultiplyPoint(Vector3 v)
 		{
 			Vector3 r = MultiplyPoint3x4(v);
@@ -39,7 +27,7 @@ namespace UnityEngine
 			return new Vector3(r.x * w, r.y * w, r.z * w);
 		}
 
-		public Vector3 MultiplyPoint3x4(Vector3 v)
+		Vector3 MultiplyPoint3x4(Vector3 v)
 		{
 			return new Vector3(
 				m00 * v.x + m01 * v.y + m02 * v.z + m03,

@@ -14,12 +14,6 @@ namespace UnityEngine
 
 		public void SetTextureOffset(string propertyName, Vector2 offset) { m_Offsets[propertyName] = offset; }
 
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 v;
-			return m_Offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
-		}
-
 		internal override Object CloneAsset()
 		{
 			Material copy = (Material)base.CloneAsset();
@@ -150,12 +144,6 @@ namespace UnityEngine
 		{
 			m_Playing = false;
 			for (int i = 0; i < m_Entries.Count; i++) { Entry e = m_Entries[i]; e.playing = false; e.time = e.normalizedTime = 0f; m_Entries[i] = e; }
-		}
-
-		public bool IsPlaying(string name)
-		{
-			int i = IndexOf(name);
-			return i >= 0 && m_Playing && m_Entries[i].playing;
 		}
 
 		public IEnumerator GetEnumerator()

@@ -49,7 +49,6 @@ namespace UnityEngine
 
 		internal Vector3 TransformPoint(Vector3 p) { return position + rotation * Mul(lossyScale, p); }
 		internal Vector3 InverseTransformPoint(Vector3 p) { return Div(Inverse(rotation) * (p - position), lossyScale); }
-		internal Vector3 InverseTransformDirection(Vector3 d) { return Inverse(rotation) * d; }
 
 		// Setting the parent keeps the world position and rotation, as Unity's parent property does.
 		public Transform parent
