@@ -15,7 +15,7 @@ namespace UnityEngine
 		internal static List<Coroutine> s_Coroutines = new List<Coroutine>();
 		static List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
 		static List<Event> s_Mouse = new List<Event>();
-		static Dictionary<string, MethodInfo> s_Messages = new Dictionary<string, MethodInfo>();
+		static Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
 		internal static string s_PendingLevel;
 
 		// What OnGUI drew this frame, one line a call: the control, its text or texture, its screen rect.
@@ -91,8 +91,9 @@ namespace UnityEngine
 			foreach (Object cam in Object.FindObjectsOfType(typeof(Camera)))
 			{
 				if (!((Camera)cam).enabled) continue;
-				foreach (Component c in ((Camera)cam).GetComponents(typeof(MonoBehaviour))) ((MonoBehaviour)c).Send("OnPreRender");
-				foreach (Component c in ((Camera)cam).GetComponents(typeof(MonoBehaviour))) ((MonoBehaviour)c).Send("OnPostRender");
+				Component[] scripts = ((Camera)cam).GetComponents(typeof(MonoBehaviour));
+				foreach (Component c in scripts) ((MonoBehaviour)c).Send("OnPreRender");
+				foreach (Component c in scripts) ((MonoBehaviour)c).Send("OnPostRender");
 			}
 			Drawn.Clear();
 			SendGUI(new Event { type = EventType.Repaint, mousePosition = Event.current != null ? Event.current.mousePosition : Vector2.zero });
@@ -129,12 +130,11 @@ namespace UnityEngine
 
 		internal static MethodInfo FindMessage(Type type, string message)
 		{
-			string key = type.FullName + ":" + message;
 			MethodInfo m;
-			if (s_Messages.TryGetValue(key, out m)) return m;
+			if (s_Messages.TryGetValue((type, message), out m)) return m;
 			for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-			s_Messages[key] = m;
+			s_Messages[(type, message)] = m;
 			return m;
 		}
 
