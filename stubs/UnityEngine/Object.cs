@@ -143,7 +143,7 @@ namespace UnityEngine
 				{
 					if (f.IsNotSerialized || f.IsInitOnly) continue;
 					if (!engineType && (!f.IsPublic || !IsSerializable(f.FieldType))) continue;
-					f.SetValue(dst, CopyValue(f.GetValue(src), map, engineType));
+					f.SetValue(dst, CopyValue(f.GetValue(src), map));
 				}
 			}
 		}
@@ -156,7 +156,7 @@ namespace UnityEngine
 			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || (t.IsClass && t.IsSerializable && !t.IsGenericType);
 		}
 
-		static object CopyValue(object v, Dictionary<Object, Object> map, bool engineType)
+		static object CopyValue(object v, Dictionary<Object, Object> map)
 		{
 			if (v == null || v is string || v.GetType().IsValueType) return v;
 			Object o = v as Object;
@@ -168,16 +168,16 @@ namespace UnityEngine
 			if (v is Array)
 			{
 				Array a = (Array)v, n = Array.CreateInstance(v.GetType().GetElementType(), a.Length);
-				for (int i = 0; i < a.Length; i++) n.SetValue(CopyValue(a.GetValue(i), map, engineType), i);
+				for (int i = 0; i < a.Length; i++) n.SetValue(CopyValue(a.GetValue(i), map), i);
 				return n;
 			}
 			if (v is IList && v.GetType().IsGenericType)
 			{
 				IList n = (IList)Activator.CreateInstance(v.GetType());
-				foreach (object item in (IList)v) n.Add(CopyValue(item, map, engineType));
+				foreach (object item in (IList)v) n.Add(CopyValue(item, map));
 				return n;
 			}
-			if (engineType || !v.GetType().IsSerializable) return v;
+			if (!IsSerializable(v.GetType())) return v;
 			object c = Activator.CreateInstance(v.GetType(), true);
 			CopyFields(v, c, v.GetType(), map);
 			return c;

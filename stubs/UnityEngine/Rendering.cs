@@ -1,5 +1,6 @@
 // Part of the stand-in for the Unity engine API used by the game's scripts (not the engine itself):
 // renderers, materials, meshes, animation, particles and render settings. Nothing is rendered; they keep state.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -99,43 +100,25 @@ namespace UnityEngine
 		public Mesh mesh;
 	}
 
-	// Clip state is kept in value-type entries, so an Instantiate'd copy gets its own states.
+	// State only: whether it plays, and the states of its clips.
 	public class Animation : Behaviour, IEnumerable
 	{
-		internal struct Entry { public string name; public float length, time, normalizedTime, speed; public bool playing; }
-
-		internal List<Entry> m_Entries = new List<Entry>();
+		List<AnimationState> m_States = new List<AnimationState>();
 		bool m_Playing;
 
 		public bool isPlaying { get { return m_Playing; } }
 
-		public AnimationState this[string name]
+		// Stand-in for a clip set up in the editor: adds its state.
+		public AnimationState AddClip()
 		{
-			get { int i = IndexOf(name); return i < 0 ? null : new AnimationState(this, i); }
+			AnimationState state = new AnimationState();
+			m_States.Add(state);
+			return state;
 		}
 
-		// Stand-in for AddClip: declares a clip state of the given length (the first one is the default clip).
-		public AnimationState AddClip(string name, float length)
-		{
-			int i = IndexOf(name);
-			if (i < 0) { m_Entries.Add(new Entry { name = name, length = length, speed = 1f }); i = m_Entries.Count - 1; }
-			return new AnimationState(this, i);
-		}
-
-		// Plays the default clip; a clip already playing is not rewound.
 		public bool Play()
 		{
 			m_Playing = true;
-			for (int i = 0; i < m_Entries.Count; i++) SetPlaying(i, i == 0);
-			return true;
-		}
-
-		public bool Play(string name)
-		{
-			int idx = IndexOf(name);
-			if (idx < 0) { Debug.LogWarning("The animation state " + name + " could not be played because it couldn't be found!"); return false; }
-			m_Playing = true;
-			for (int i = 0; i < m_Entries.Count; i++) SetPlaying(i, i == idx);
 			return true;
 		}
 
@@ -143,51 +126,16 @@ namespace UnityEngine
 		public void Stop()
 		{
 			m_Playing = false;
-			for (int i = 0; i < m_Entries.Count; i++) { Entry e = m_Entries[i]; e.playing = false; e.time = e.normalizedTime = 0f; m_Entries[i] = e; }
+			foreach (AnimationState state in m_States) state.normalizedTime = 0f;
 		}
 
-		public IEnumerator GetEnumerator()
-		{
-			for (int i = 0; i < m_Entries.Count; i++) yield return new AnimationState(this, i);
-		}
-
-		void SetPlaying(int i, bool on)
-		{
-			Entry e = m_Entries[i];
-			e.playing = on;
-			m_Entries[i] = e;
-		}
-
-		int IndexOf(string name)
-		{
-			for (int i = 0; i < m_Entries.Count; i++) if (m_Entries[i].name == name) return i;
-			return -1;
-		}
+		public IEnumerator GetEnumerator() { return m_States.GetEnumerator(); }
 	}
 
+	[Serializable]
 	public class AnimationState
 	{
-		readonly Animation m_Anim;
-		readonly int m_Index;
-
-		internal AnimationState(Animation anim, int index) { m_Anim = anim; m_Index = index; }
-
-		Animation.Entry E { get { return m_Anim.m_Entries[m_Index]; } }
-		void Set(Animation.Entry e) { m_Anim.m_Entries[m_Index] = e; }
-
-		public string name { get { return E.name; } }
-		public float length { get { return E.length; } }
-		public float speed { get { return E.speed; } set { Animation.Entry e = E; e.speed = value; Set(e); } }
-		public float time
-		{
-			get { return E.time; }
-			set { Animation.Entry e = E; e.time = value; if (e.length > 0f) e.normalizedTime = value / e.length; Set(e); }
-		}
-		public float normalizedTime
-		{
-			get { return E.normalizedTime; }
-			set { Animation.Entry e = E; e.normalizedTime = value; e.time = value * e.length; Set(e); }
-		}
+		public float normalizedTime;
 	}
 
 	public class ParticleEmitter : Component
