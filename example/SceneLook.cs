@@ -67,7 +67,7 @@ public static class SceneLook
 		row.AddComponent<UI_Container>();
 		foreach (string label in new[] { "TEXT_POS", "TEXT_NAME", "TEXT_SCORE" })
 			Scenes.Make(label, null, row).AddComponent<UI_Label>();
-		Scenes.Make("PLY_BG", null, row).AddComponent<UI_Image>();
+		Scenes.Image("PLY_BG", row);
 		Engine.CreatingAssets = false;
 		return row;
 	}
@@ -78,9 +78,7 @@ public static class SceneLook
 		GameObject manager = new GameObject("FBManager");
 		manager.tag = "FBManager";
 		manager.AddComponent<FBOfficial>();
-		GameObject busy = new GameObject("WIFI_BusyIcon");
-		busy.tag = "WIFI_BusyIcon";
-		busy.AddComponent<UI_Image>();
+		Scenes.Image("WIFI_BusyIcon", null).tag = "WIFI_BusyIcon";
 		GetFBScoresOfficial table = new GameObject("FBScores").AddComponent<GetFBScoresOfficial>();
 		table.HiScorePrefabFB = ScoreRow();
 		table.DefaultPicture = defaultPicture;

@@ -28,7 +28,10 @@ public static class Scenes
 		if (store != null) return store.GetComponent<GameCenterR8>();
 		store = new GameObject("GCManager");
 		store.tag = "GCManager";
-		return store.AddComponent<GameCenterR8>();
+		GameCenterR8 data = store.AddComponent<GameCenterR8>();
+		// The scene loaded when a stage's last level is done.
+		data.WinLevel = "Menu";
+		return data;
 	}
 
 	// A named object, tagged when a tag is given, under parent when one is given.

@@ -17,5 +17,6 @@ public class EngineTests
 		Scenes.Start("Race");
 		store = GameObject.FindGameObjectWithTag("GCManager").GetComponent<GameCenterR8>();
 		Assert.Equal(250, store.SoftCurrency);
+		Assert.Empty(Engine.Exceptions);
 	}
 }

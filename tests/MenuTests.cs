@@ -53,6 +53,7 @@ public class MenuTests
 		Assert.Equal(0, store.BestScore);
 		Assert.Equal(0, PlayerPrefs.GetInt("SoftCurrency", -1));
 		Assert.Equal("0", Text("SoftCoins/LABEL_Coins"));
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -91,6 +92,7 @@ public class MenuTests
 		RacerBoard board = GameObject.FindGameObjectWithTag("GameBoard").GetComponent<RacerBoard>();
 		Assert.False(board.Paused);
 		Assert.False(board.ShowObjectives);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -131,6 +133,7 @@ public class MenuTests
 		Assert.Equal(550, store.SoftCurrency);
 		Assert.Equal(1, PlayerPrefs.GetInt("CarSkinToUse"));
 		Assert.False(Visible("ICON_Lock"));
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -138,20 +141,25 @@ public class MenuTests
 	{
 		Fresh.Prefs();
 		GameCenterR8 store = MenuScenes.Menu("Menu");
-		store.CurrentStage = 2;
+		store.CurrentStage = 1;
 		store.MapLevel = 1;
 		store.CurrentLevel = 2;
 		store.SaveData();
-		MenuScenes.LevelMap(2, 4);
-		Assert.Equal(-1024f, Find("MAP_Scroll").GetComponent<UI_ScrollingContainer>().CurrentOffset.x);
-		UI_Container marker = Find("MAP_Scroll/Stage_2/PLAYER_Container").GetComponent<UI_Container>();
+		GameObject map = MenuScenes.LevelMap(2, 4).gameObject;
+		UI_Container marker = Find("MAP_Scroll/Stage_1/PLAYER_Container").GetComponent<UI_Container>();
 		Assert.Equal(200f - 33f, marker.ControlPlacement.x);
 
 		Engine.RunSeconds(6f);
 		Assert.Equal(300f - 33f, marker.ControlPlacement.x, 1);
 		Assert.Equal(2, PlayerPrefs.GetInt("CurrMap"));
-		Assert.True(Find("MAP_Scroll/Stage_2/MAP_Container/Button_02").GetComponent<UI_Button>().IsEnabled);
-		Assert.False(Find("MAP_Scroll/Stage_2/MAP_Container/Button_03").GetComponent<UI_Button>().IsEnabled);
+		Assert.True(Find("MAP_Scroll/Stage_1/MAP_Container/Button_02").GetComponent<UI_Button>().IsEnabled);
+		Assert.False(Find("MAP_Scroll/Stage_1/MAP_Container/Button_03").GetComponent<UI_Button>().IsEnabled);
+		UI_ScrollingContainer pages = Find("MAP_Scroll").GetComponent<UI_ScrollingContainer>();
+		pages.LockTarget.x = -1024f;
+		pages.Force();
+		map.SetActive(false);
+		map.SetActive(true);
+		Assert.Equal(0f, pages.CurrentOffset.x);
 
 		Find("DebugLevel").GetComponent<DebugLoadLevel>().DebugLoad = true;
 		Engine.QueueMouse(EventType.MouseDown, new Vector2(350f + 350f * 4.5f / 49f, 35f));
@@ -160,6 +168,7 @@ public class MenuTests
 
 		Click("BUTTON_HintClose");
 		Assert.Equal("Race", Application.loadedLevelName);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -169,6 +178,7 @@ public class MenuTests
 		MenuScenes.Boot("Level_A", "Level_B");
 		Engine.Frame();
 		Assert.Contains(Application.loadedLevelName, new[] { "Level_A", "Level_B" });
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -208,6 +218,7 @@ public class MenuTests
 		Assert.False(store.mTutorialDone);
 		InAppPurchases shop = GameObject.FindGameObjectWithTag("InAppPurchaseManager").GetComponent<InAppPurchases>();
 		Assert.False(shop.m_bRepair || shop.m_bFuelContinue || shop.m_bAutoRoute || shop.m_bCoDriver || shop.m_bExtraLargeFuelTank);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -228,6 +239,7 @@ public class MenuTests
 		Assert.Equal(599, store.SoftCurrency);
 		Assert.Equal("Failed", Text("MAIN_UI/MENU_MSG/MENU_ADDONS/TEXT_Name"));
 		Assert.Equal(0, PlayerPrefs.GetInt("SaveAR"));
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -257,6 +269,7 @@ public class MenuTests
 		Assert.True(Find("MENU_NoCoins/BUTTON_Cancel_NoCoins").activeSelf);
 		Assert.False(Find("MENU_PurchasePaint/BUTTON_Confirm_Paint_Buy").activeSelf);
 		Assert.Equal(150, store.SoftCurrency);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -275,6 +288,7 @@ public class MenuTests
 		Press("CarPaintMenu/Paint_02/BUY_Container/BUTTON_Purchase");
 		Press("MENU_PurchasePaint/BUTTON_Confirm_Paint_Buy");
 		Assert.Contains(301, store.mCarSkinsBought);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -292,5 +306,6 @@ public class MenuTests
 		Assert.Equal(shown, Find("GarageCar/MENU_CAR"));
 		Assert.Equal(0, store.iNewCar);
 		Assert.Contains("Error: Car selcetion (Scene value) is not an integer... u muppet", Debug.Logged);
+		Assert.Empty(Engine.Exceptions);
 	}
 }

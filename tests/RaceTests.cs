@@ -67,6 +67,21 @@ public class RaceTests
 		Assert.Equal(1, PlayerPrefs.GetInt("CurrLevel"));
 		Assert.Equal(board.mScore, PlayerPrefs.GetInt("BestScore"));
 		Assert.Equal(Store().FuelPickups, PlayerPrefs.GetInt("FuelPickups"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheStagesLastLevelDoneLoadsTheWinScene()
+	{
+		Fresh.Prefs();
+		Engine.Reset();
+		PlayerPrefs.SetInt("CurrLevel", 49);
+		PlayerPrefs.SetInt("TutorialDone", 1);
+		PlayerPrefs.Save();
+		Scenes.Start("Race");
+		Assert.True(PlayUntil(() => Application.loadedLevelName == "Menu", 400, "Flag"));
+		Assert.Equal(0, PlayerPrefs.GetInt("CurrLevel"));
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -86,6 +101,7 @@ public class RaceTests
 		Assert.False(board.Paused);
 		Assert.False(hint.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -100,6 +116,7 @@ public class RaceTests
 		Assert.Equal(255f, board.TargetFlags[1].Colour.a);
 		Assert.Equal(1f, board.TargetFlags[2].Colour.a);
 		Assert.Equal("H4 V3 Start", board.GetBlock(4, 3).name);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -117,6 +134,7 @@ public class RaceTests
 		Assert.Equal(startY, start.transform.eulerAngles.y);
 		board.RotateBlock(free.name);
 		Assert.NotEqual(freeY, free.transform.eulerAngles.y);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -138,6 +156,7 @@ public class RaceTests
 		Assert.Equal(score + 800, board.mScore);
 		board.ModifyScore(-100000);
 		Assert.Equal(0, board.mScore);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -168,6 +187,7 @@ public class RaceTests
 		Assert.True(board.CrashedObj.activeSelf);
 		Assert.Equal(1, Store().TotalCrashes);
 		Assert.False(shop.m_bCoDriver);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -202,5 +222,6 @@ public class RaceTests
 		Engine.Frame();
 		Assert.True(shop.activeSelf);
 		Assert.False(tutorialButton.activeSelf);
+		Assert.Empty(Engine.Exceptions);
 	}
 }

@@ -18,6 +18,7 @@ public class SceneLookTests
 		Engine.RunSeconds(1.5f);
 		Assert.Equal("12:06 (24hr Clock)", env.TimeOfDayInfo);
 		Assert.True(lamp.activeSelf);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -36,6 +37,7 @@ public class SceneLookTests
 		Engine.RunSeconds(0.2f);
 		Assert.False(banner.activeSelf);
 		Assert.False(banner.transform.GetChild(0).gameObject.activeSelf);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -57,6 +59,7 @@ public class SceneLookTests
 		Assert.True(lights.activeSelf);
 		Engine.RunSeconds(10);	// 00:53
 		Assert.True(lights.activeSelf);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -69,6 +72,7 @@ public class SceneLookTests
 		delay.Mode = DelayTurnOff.Modes.kDestroy;
 		Engine.RunSeconds(1.1f);
 		Assert.True(banner == null);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -80,6 +84,7 @@ public class SceneLookTests
 		Application.LoadLevel("Menu");
 		Engine.RunFrames(1);
 		Assert.Same(music, Assert.Single(GameObject.FindGameObjectsWithTag("MUSIC")));
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -93,5 +98,6 @@ public class SceneLookTests
 		Engine.QueueMouse(EventType.MouseDown, new Vector2(50, 25));
 		Engine.RunFrames(1);
 		Assert.False(panel.activeSelf);
+		Assert.Empty(Engine.Exceptions);
 	}
 }

@@ -25,6 +25,7 @@ public class SocialTests
 		Assert.Single(steam.HighScores);
 		Assert.Equal(1, steam.HighScores[0]._Rank);
 		Assert.Equal(4200, steam.HighScores[0]._Score);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -38,6 +39,7 @@ public class SocialTests
 		IAchievement[] got = null;
 		Social.LoadAchievements(a => got = a);
 		Assert.True(Assert.Single(got).completed);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -69,6 +71,7 @@ public class SocialTests
 		fb.Brag();
 		Assert.Equal(new[] { "200" }, FB.Posts[0].To);
 		Assert.Equal("I just scored 500!", FB.Posts[1].Message);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -81,6 +84,7 @@ public class SocialTests
 		Engine.RunFrames(4);
 		Assert.False(steam.ScoreDataAvailable);
 		Assert.Empty(steam.HighScores);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -93,6 +97,7 @@ public class SocialTests
 		Engine.RunFrames(2);
 		Assert.False(busy.IsVisible);
 		Assert.Equal(0, table.transform.childCount);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -107,5 +112,6 @@ public class SocialTests
 		GameObject.FindGameObjectWithTag("FBManager").GetComponent<FBOfficial>().LoginToFacebook();
 		Engine.RunFrames(1);
 		Assert.Same(none, Picture(table.transform.Find("Pos_01")));
+		Assert.Empty(Engine.Exceptions);
 	}
 }

@@ -72,6 +72,7 @@ public class UiTests
 
 		Click(150, 130);
 		Assert.Equal("Garage", Application.loadedLevelName);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	// J2
@@ -111,6 +112,7 @@ public class UiTests
 		Assert.Equal("blue", car.Resource);
 		Engine.RunSeconds(1.1f);
 		Assert.False(panel.activeSelf);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	// J3
@@ -142,6 +144,7 @@ public class UiTests
 		Engine.RunSeconds(0.6f);
 		Assert.Equal("DrawTexture red-bundled (0,0,40,40)", Drawn()[0]);
 		Assert.Equal(2, Drawn().Length);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	// J4
@@ -170,6 +173,7 @@ public class UiTests
 		Engine.Frame();
 		settings.enabled = false;
 		Assert.Equal(75f, PlayerPrefs.GetFloat("Setting_SFXVolume"), 3);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	// J5
@@ -195,6 +199,7 @@ public class UiTests
 		Engine.RunSeconds(2f);
 		Assert.Equal(-30f, digits.IndexControls[0].GetComponent<UI_ScrollingContainer>().CurrentOffset.y, 1);
 		Assert.Equal(-70f, digits.IndexControls[1].GetComponent<UI_ScrollingContainer>().CurrentOffset.y, 1);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	// Buttons whose click logs "OpenURL <name>" through UI_Actions.ShowWebPage.
@@ -226,6 +231,7 @@ public class UiTests
 		Click(50, 25);
 		Click(250, 25);
 		Assert.Equal(new[] { 1, 0, 1, 0 }, new[] { Clicks("High"), Clicks("Low"), Clicks("Front"), Clicks("Behind") });
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -237,6 +243,7 @@ public class UiTests
 		Engine.Frame();
 		Click(50, 25);
 		Assert.Equal(1, Clicks("Under"));
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -254,6 +261,7 @@ public class UiTests
 		Click(150, 25);
 		Click(50, 125);
 		Assert.Equal(new[] { 0, 0, 0 }, new[] { Clicks("Off"), Clicks("Hidden"), Clicks("Root") });
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -276,6 +284,7 @@ public class UiTests
 		Engine.Frame();
 		Assert.Equal(new[] { "Box \"\" (290,245,100,50)", "Box \"\" (0,280,400,20)", "Box \"\" (80,140,40,20)",
 			"Box \"\" (0,0,20,20)", "Box \"\" (25,0,30,20)" }, Drawn());
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -293,6 +302,7 @@ public class UiTests
 		Engine.Frame();
 		Assert.Equal(new[] { "Label \"UI_Label\" (85,0,100,40)", "Label \"UI_Label\" (110,110,50,20)",
 			"Label \"UI_Label\" (85,200,100,40)", "Label \"UI_Label\" (250,200,50,20)" }, Drawn());
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -340,6 +350,7 @@ public class UiTests
 		Engine.Frame();
 		Assert.Equal(new[] { "DrawTexture car (0,0,40,40)" }, Drawn());
 		Assert.Contains("UI_Image: ERROR: Resource not an image - song", Debug.Logged);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -358,6 +369,7 @@ public class UiTests
 		Mouse(EventType.MouseDrag, 1, 10);
 		Engine.Frame();
 		Assert.Equal(0f, knob.Value);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	// Issue 3: the project's own scrolling container, direction hints, button variants and fade
@@ -386,6 +398,7 @@ public class UiTests
 
 		Click(150, 25);
 		Assert.Equal(new[] { 1, 0 }, new[] { Clicks("Second"), Clicks("First") });
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -408,6 +421,7 @@ public class UiTests
 		pages.Force();
 		Engine.RunSeconds(0.5f);
 		Assert.Equal(new[] { true, false }, new[] { hint.LeftHint, hint.RightHint }.Select(h => h.GetComponent<UI_Control>().IsVisible));
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -427,6 +441,7 @@ public class UiTests
 		Assert.False(panel.activeSelf);
 		Click(50, 125);
 		Assert.True(panel.activeSelf);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -442,5 +457,6 @@ public class UiTests
 		Engine.RunSeconds(0.5f);
 		Assert.False(fade.IsFading());
 		Assert.Empty(Drawn());
+		Assert.Empty(Engine.Exceptions);
 	}
 }
