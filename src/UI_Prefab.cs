@@ -98,8 +98,8 @@ public class UI_Prefab : UI_Control, IResource
 					if(CrossFade)
 					{
 						OutPrefab = Prefab;
-						// Fade restarts at 0, so the new prefab starts invisible.
-						t = 0.0f;
+						// The fade restarts at 0 while a prefab goes out; the first prefab shows at once.
+						t = OutPrefab ? 0.0f : 1.0f;
 					}
 					else
 					{

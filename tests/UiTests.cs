@@ -354,6 +354,32 @@ public class UiTests
 	}
 
 	[Fact]
+	public void ACrossFadingPrefabShowsItsFirstAtOnceThenFadesToTheNext()
+	{
+		Manager();
+		Engine.CreatingAssets = true;
+		foreach (string name in new[] { "A", "B" })
+		{
+			UI_Label label = Add<UI_Label>("Panel_" + name, 0, 0, 100, 20);
+			label.Text = "Panel " + name;
+			Resources.Register(label.name, label.gameObject);
+		}
+		Engine.CreatingAssets = false;
+		UI_Prefab panel = Add<UI_Prefab>("Panel", 0, 0, 100, 20);
+		panel.CrossFade = true;
+		panel.Resource = "Panel_A";
+		Engine.RunFrames(2);
+		Assert.Equal(new[] { "Label \"Panel A\" (0,0,100,20)" }, Drawn());
+
+		panel.Resource = "Panel_B";
+		Engine.RunSeconds(0.2f);
+		Assert.Equal(2, Drawn().Count(d => d.Contains(" color (1,1,1,0.")));
+		Engine.RunSeconds(0.4f);
+		Assert.StartsWith("Label \"Panel B\" (0,0,100,20)", Assert.Single(Drawn()));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void ADragPastTheAreaClampsTheValueToOne()
 	{
 		Manager();
