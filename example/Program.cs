@@ -45,6 +45,7 @@ public static class Program
 		}
 		Console.WriteLine("Scene " + Application.loadedLevelName + " ran " + Time.frameCount + " frames; coins " + store.SoftCurrency
 			+ "; tutorial done " + store.mTutorialDone + "; best score " + store.BestScore);
+		Engine.Quit();
 	}
 
 	static bool Shown(string menu)

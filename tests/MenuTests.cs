@@ -92,6 +92,15 @@ public class MenuTests
 		RacerBoard board = GameObject.FindGameObjectWithTag("GameBoard").GetComponent<RacerBoard>();
 		Assert.False(board.Paused);
 		Assert.False(board.ShowObjectives);
+
+		// The program ends and starts again on the same PlayerPrefs file: the repair is still owned.
+		Engine.Quit();
+		Assert.Empty(Engine.Exceptions);
+		store = MenuScenes.Menu("Menu");
+		MenuScenes.Shop(Item.INAPP_REPAIR);
+		Engine.Frame();
+		Assert.Equal(50, store.SoftCurrency);
+		Assert.True(GameObject.FindGameObjectWithTag("InAppPurchaseManager").GetComponent<InAppPurchases>().m_bRepair);
 		Assert.Empty(Engine.Exceptions);
 	}
 

@@ -1,7 +1,7 @@
 // Part of the stand-in for the Unity engine (not the engine itself): the frame loop that the host program drives.
 // The host creates what a scene holds (SceneBuilder), queues mouse events and runs frames; per frame the loop calls
 // Start, Update, the coroutines, LateUpdate, OnPreRender/OnPostRender for each camera, OnGUI (a Repaint, then each
-// queued mouse event), then the end-of-frame destroys and a pending Application.LoadLevel.
+// queued mouse event), then the end-of-frame destroys and a pending Application.LoadLevel. Quit ends the program.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -107,6 +107,17 @@ namespace UnityEngine
 			foreach (KeyValuePair<Object, float> d in s_Destroys.ToArray())
 				if (Time.time >= d.Value) { s_Destroys.Remove(d); DestroyNow(d.Key); }
 			if (s_PendingLevel != null) LoadScene(s_PendingLevel);
+		}
+
+		// The program ends, as Unity quits: OnApplicationQuit to the running scripts, every object destroyed (OnDisable,
+		// OnDestroy), then PlayerPrefs written.
+		public static void Quit()
+		{
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+				if (Running(mb)) mb.Send("OnApplicationQuit");
+			foreach (GameObject go in s_Objects.ToArray())
+				if (go.transform.m_Parent == null) DestroyNow(go);
+			PlayerPrefs.Save();
 		}
 
 		static bool Running(MonoBehaviour mb) { return mb && mb.m_GameObject.m_Active && mb.enabled; }
