@@ -44,7 +44,7 @@ public static class Program
 			Steer(board);
 		}
 		Console.WriteLine("Scene " + Application.loadedLevelName + " ran " + Time.frameCount + " frames; coins " + store.SoftCurrency
-			+ "; tutorial done " + store.mTutorialDone + "; best score " + store.BestScore);
+			+ "; tutorial done " + store.mTutorialDone + "; best score " + store.BestScore + "; runs " + store.TimesPlayed + " scoring " + store.TotalScore);
 		Engine.Quit();
 	}
 

@@ -168,7 +168,8 @@ public class AI_CAR : MonoBehaviour {
 
 	void OnEnable(){
 		ConfigureData();
-		Speed = mInitialCarSpeed;
+		// The speed set on the car is kept on its first enable and restored on each later one.
+		Speed = mInitialCarSpeed > 0 ? mInitialCarSpeed : Speed;
 		Fuel = mUIFuel = 100.0f;
 		mCarVelocityModifier = 1.0f;
 		mCarRotationModifier = 0;
@@ -177,7 +178,8 @@ public class AI_CAR : MonoBehaviour {
 		TrackList = new List<GameObject>();
 		mTargetSplinePoints = new List<Vector3>();
 		mInitialCarSpeed = Speed;
-		AI_PATH = this.gameObject.AddComponent("AI_Path") as AI_Path;
+		if(AI_PATH == null)
+			AI_PATH = this.gameObject.AddComponent("AI_Path") as AI_Path;
 
 		mFuelGuage = GameObject.Find("fuel_arrow");
 		// The gauge's resting angle is taken as its distance from 360 degrees, and this sets the
@@ -342,7 +344,8 @@ public class AI_CAR : MonoBehaviour {
 			UpdateMisc();
 			
 			LastPosition = CarTransform.position;
-		}catch(System.Exception) {
+		}catch(System.Exception e) {
+			Debug.LogError(e);
 		}
 	}
 	
@@ -367,7 +370,8 @@ public class AI_CAR : MonoBehaviour {
 				CurrentCube = FindCurrentTrackCube (CarTransform.position);
 				mRefreshTrack = false;
 			}
-		}catch(System.Exception) {
+		}catch(System.Exception e) {
+			Debug.LogError(e);
 		}
 	}
 	
@@ -880,7 +884,7 @@ public class AI_CAR : MonoBehaviour {
 			}
 			
 			mCarRotationModifier += ((mCarRotationDir < 0) ? -1.0f : 1.0f) * Time.deltaTime; 
-			Mathf.Clamp(mCarRotationModifier, -90.0f, 90.0f);
+			mCarRotationModifier = Mathf.Clamp(mCarRotationModifier, -90.0f, 90.0f);
 		}
 	}
 	
@@ -1012,8 +1016,11 @@ public class AI_CAR : MonoBehaviour {
 				}
 				
 				// If no route on the cube lies within 1 unit of the car, the car crashes. The halt
-				// latch suppresses the crash. On reset every route is allowed, because the car may
-				// not be on a spline yet.
+				// latch suppresses the crash, and the halting car stays where it is. On reset every
+				// route is allowed, because the car may not be on a spline yet.
+				if(RealChoices == 0 && HaltCarLatch) {
+					return;
+				}
 				if(RealChoices == 0 && !HaltCarLatch) {
 					// BAIL OUT LOGIC
 					Crashed = true;
@@ -1096,8 +1103,8 @@ public class AI_CAR : MonoBehaviour {
 			FrontLeftWheel.transform.localRotation = LerpOrientation;
 			FrontRightWheel.transform.localRotation = LerpOrientation;
 			
-			RearLeftWheel.transform.localRotation = new Quaternion(0, 0, 0, 0);
-			RearRightWheel.transform.localRotation = new Quaternion(0, 0, 0, 0);
+			RearLeftWheel.transform.localRotation = new Quaternion(0, 0, 0, 1);
+			RearRightWheel.transform.localRotation = new Quaternion(0, 0, 0, 1);
 			
 			// Wheel spin is Speed x 9 degrees per second; Speed 60 gives 540 degrees per second.
 			// The angle is wrapped into 0..360.

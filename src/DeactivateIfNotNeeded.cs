@@ -29,6 +29,9 @@ public class DeactivateIfNotNeeded : MonoBehaviour {
 	/// </summary>
 	void LateUpdate()
 	{
+		if (!pToCar) {
+			return;
+		}
 		// Crash takes priority when both crash and empty fuel are true.
 		if (pToCar.Crashed) {
 			RepairButton.GetComponent<UI_Container>().IsEnabled = true;

@@ -1290,6 +1290,11 @@ public class RacerBoard : MonoBehaviour
 			Destroy(SlowdownTimer);
 		}
 		pGCManager.LoadData();
+		// The score carried into this level is taken back out of TotalScore, as at a scene's start,
+		// because DoStats adds the whole run score again at the end.
+		pGCManager.TotalScore -= pGCManager.CurrentScore;
+		pGCManager.CurrentScore = 0;
+		pGCManager.SaveData();
 		mCurrentLevel = pGCManager.CurrentLevel;
 		
 		if(LevelUIObj != null)
@@ -1417,6 +1422,8 @@ public class RacerBoard : MonoBehaviour
 		//OK
 		Paused = false;
 		ExecuteOnce = false;
+		
+		UnPauseSFX();
 	}
 	
 	public void RestartGame()
@@ -2028,6 +2035,7 @@ public class RacerBoard : MonoBehaviour
 		}
 		
 		Time_GameEnded = Time.time;
+		SubmitScoresOnce = true;
 		
 		pGCManager.TotalScore += this.mScore;
 		pGCManager.TimePlayed += Time_GameEnded - Time_GameStarted;
@@ -2053,7 +2061,8 @@ public class RacerBoard : MonoBehaviour
 	
 	public void UpdateScoreToSocialMedia()
 	{
-		if(pGCManager)
+		// A run whose stats were already recorded at its crash or finish is not counted again.
+		if(pGCManager && !SubmitScoresOnce)
 		{
 			SubmitScoresOnce = true;
 			ContTime = Time.time;
@@ -2815,6 +2824,7 @@ public class RacerBoard : MonoBehaviour
 
 			mFlagActive = false;
 			mFlagCount++;
+			mBlockCountPerCheckPoint = mBlockCountPerGo;
 		}
 		
 		if(destroyPrefab)
@@ -2826,6 +2836,11 @@ public class RacerBoard : MonoBehaviour
 			
 			//Switch out the block...
 			mBlockToSwap = mLevelCheckpointBlock;
+			mBlockToSwapBoardRef = GetBlockBoardReference(mBlockToSwap);
+			if(mActiveWarningPrefab != null)
+			{
+				mActiveWarningPrefab.transform.position = mBlockToSwap.transform.position;
+			}
 			//bCheckPointpassed just a flag
 			bCheckPointPassed = true;//added to make sure the checkpoint works with the next level
 			//Fudge

@@ -46,7 +46,7 @@ public class TimeControlledCar : MonoBehaviour {
 	}
 
 	void Update() {
-		if (Targets.Length == 0 || !mEnv) {
+		if (Targets.Length == 0 || !pEnviro) {
 			return;
 		}
 		

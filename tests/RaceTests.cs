@@ -35,6 +35,12 @@ public class RaceTests
 		return done();
 	}
 
+	// A button press reaches the button's ISimpleEvent.
+	static void Press(GameObject menu, string button)
+	{
+		((ISimpleEvent)menu.transform.Find(button).GetComponent(typeof(ISimpleEvent))).HandleEvent();
+	}
+
 	static GameObject FreeBlock(RacerBoard board)
 	{
 		GameObject under = board.Car.FindNearestObject(new GameObject[] { board.GetBlock(0), board.GetBlock(35) });
@@ -50,6 +56,8 @@ public class RaceTests
 		RacerBoard board = Board();
 		Assert.Equal(36, board.GetBlockListSize());
 		Assert.Equal("READY", board.Status.Text);
+		// The car waits at the speed set on it.
+		Assert.Equal(10f, board.Car.Speed);
 
 		GameObject block = FreeBlock(board);
 		float before = block.transform.eulerAngles.y;
@@ -67,6 +75,34 @@ public class RaceTests
 		Assert.Equal(1, PlayerPrefs.GetInt("CurrLevel"));
 		Assert.Equal(board.mScore, PlayerPrefs.GetInt("BestScore"));
 		Assert.Equal(Store().FuelPickups, PlayerPrefs.GetInt("FuelPickups"));
+		Assert.Equal(board.mScore, Store().TotalScore);
+
+		// The next level goes on with the score; a crash records the whole run once, and Restart adds no second record.
+		Press(board.WinScreen, "BUTTON_NextLevel");
+		Engine.RunSeconds(6f);
+		board.Car.Crashed = true;
+		Engine.RunFrames(2);
+		Assert.Equal(board.mScore, Store().TotalScore);
+		Press(board.CrashedObj, "BUTTON_Restart");
+		Assert.Equal(2, Store().TimesPlayed);
+		Assert.Equal(Store().TotalScore, PlayerPrefs.GetInt("TotalScore"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AFlagRaisesTheSpeedOneStepAndItsCheckpointWaitsForTheCarToLeave()
+	{
+		Fresh.Prefs();
+		Scenes.Start("Race");
+		RacerBoard board = Board();
+		// Three flags from 30 to 90: a step of 20, ramped over one block after the first flag; swaps every 6 s.
+		board.Levels = new TextAsset("30,90,3,2,1,1,Race\n");
+		board.SwapFrequency = 6;
+		board.SwapWarning = 0;
+		Assert.True(PlayUntil(() => board.Flag1, 240));
+		Assert.Equal(50f, board.SpeedCtrlObj.MinCarSpeed);
+		Engine.RunFrames(3);
+		Assert.EndsWith("Checkpoint", board.Car.CurrentCube.name);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -96,7 +132,7 @@ public class RaceTests
 		Engine.RunSeconds(1f);
 		Assert.Equal(0f, Time.timeScale);
 
-		((ISimpleEvent)hint.transform.Find("BUTTON_HintClose").GetComponent(typeof(ISimpleEvent))).HandleEvent();
+		Press(hint, "BUTTON_HintClose");
 		Engine.Frame();
 		Assert.False(board.Paused);
 		Assert.False(hint.activeSelf);
@@ -175,7 +211,7 @@ public class RaceTests
 		Assert.True(shop.m_bCoDriver);
 		Assert.False(shop.m_bFuelContinue);
 
-		((ISimpleEvent)board.OutOfFuelObj.transform.Find("BUTTON_Refuel").GetComponent(typeof(ISimpleEvent))).HandleEvent();
+		Press(board.OutOfFuelObj, "BUTTON_Refuel");
 		Engine.Frame();
 		Assert.False(board.OutOfFuelObj.activeSelf);
 		Assert.Equal(100f, board.Car.Fuel);

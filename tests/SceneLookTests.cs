@@ -11,9 +11,14 @@ public class SceneLookTests
 		SceneLook.Playing();
 		GameObject lamp = new GameObject("Lamp");
 		Environment env = SceneLook.Clock(11, new TimeAnimation { Start = "12:00", End = "13:00", AssociatedObjects = new[] { lamp } });
+		// A car's time window falls back to 06:00 to 18:00 when the scene sets none.
+		GameObject carLights = new GameObject("CarLights");
+		carLights.SetActive(false);
+		new GameObject("CarTime").AddComponent<TimeControlledCar>().Targets = new[] { carLights };
 		Engine.RunSeconds(2.5f);
 		Assert.Equal("11:41 (24hr Clock)", env.TimeOfDayInfo);
 		Assert.False(lamp.activeSelf);
+		Assert.True(carLights.activeSelf);
 
 		Engine.RunSeconds(1.5f);
 		Assert.Equal("12:06 (24hr Clock)", env.TimeOfDayInfo);
