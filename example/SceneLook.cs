@@ -72,6 +72,21 @@ public static class SceneLook
 		return row;
 	}
 
+	// The leaderboard table with its period and friends tabs.
+	public static GetHighScoresFromGC ScoreTable()
+	{
+		GameObject go = new GameObject("GCScores");
+		go.SetActive(false);
+		GetHighScoresFromGC table = go.AddComponent<GetHighScoresFromGC>();
+		table.HiScorePrefab = ScoreRow();
+		table.TodayButton = new GameObject("BUTTON_Today").AddComponent<UI_ToggleButton>();
+		table.WeekButton = new GameObject("BUTTON_Week").AddComponent<UI_ToggleButton>();
+		table.AllButton = new GameObject("BUTTON_All").AddComponent<UI_ToggleButton>();
+		table.FriendButton = new GameObject("BUTTON_Friends").AddComponent<UI_ToggleButton>();
+		go.SetActive(true);
+		return table;
+	}
+
 	// The Facebook score table with the FB manager and the busy icon (shown).
 	public static GetFBScoresOfficial FBTable(Texture2D defaultPicture)
 	{

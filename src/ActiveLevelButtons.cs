@@ -43,9 +43,8 @@ public class ActiveLevelButtons : MonoBehaviour
 					
 					Debug.Log("Searchign for Button --> " + iButtonName + " Curr lev => " + iLevel.ToString());
 					
-					// A missing button makes Find return null and .gameObject throw, so the check
-					// below never sees null.
-					GameObject mMapButton	= this.gameObject.transform.Find(iButtonName).gameObject;
+					// A missing button is skipped.
+					Transform mMapButton	= this.gameObject.transform.Find(iButtonName);
 					if(mMapButton)
 					{
 						UI_Button mButton = mMapButton.GetComponent<UI_Button>();

@@ -126,9 +126,12 @@ public class AnimateLevelProg : MonoBehaviour
                     
                     // The marker is offset from the button by xMod and yMod so it sits beside the
                     // button, not on top of it.
-                    pPlayerContainer.ControlPlacement = mCurrButt.ControlPlacement;
-                    pPlayerContainer.ControlPlacement.y += yMod;
-                    pPlayerContainer.ControlPlacement.x += xMod;
+                    if(pPlayerContainer != null)
+                    {
+                        pPlayerContainer.ControlPlacement = mCurrButt.ControlPlacement;
+                        pPlayerContainer.ControlPlacement.y += yMod;
+                        pPlayerContainer.ControlPlacement.x += xMod;
+                    }
                 }
             }
         }
@@ -201,7 +204,8 @@ public class AnimateLevelProg : MonoBehaviour
                     pMapCurrButt = mMapButtons.transform.Find(ButtonNameN).GetComponent<UI_Button>();
                     pMapNextButt = mMapButtons.transform.Find(ButtonNameC).GetComponent<UI_Button>();
                     
-                    bAnimate = true;
+                    // Without a marker there is nothing to animate.
+                    bAnimate = pPlayerContainer != null;
                     StartTime = Time.time;
 
                     // Recorded and saved before animating, so the next visit takes the MapLevel ==
@@ -215,8 +219,11 @@ public class AnimateLevelProg : MonoBehaviour
                     //save the data out
                     pGCManger.SaveData();
 
-                    pPlayerContainer.ControlPlacement.x = pMapCurrButt.ControlPlacement.x + xMod;
-                    pPlayerContainer.ControlPlacement.y = pMapCurrButt.ControlPlacement.y + yMod;
+                    if(pPlayerContainer != null)
+                    {
+                        pPlayerContainer.ControlPlacement.x = pMapCurrButt.ControlPlacement.x + xMod;
+                        pPlayerContainer.ControlPlacement.y = pMapCurrButt.ControlPlacement.y + yMod;
+                    }
                 }
             }
         }

@@ -47,7 +47,7 @@ public class CarManager : MonoBehaviour
 						}
 						this.CarToUse = this.pGCManager.mCarToUse;
 						this.CarSkinToUse = this.pGCManager.mCarSkinToUse;
-						this.SetSkinsToPickedcar(0);
+						this.SetSkinsToPickedcar(this.CarToUse);
 					}
 				}
 			}

@@ -17,8 +17,10 @@ public class GenerateCarPaintMenu : MonoBehaviour {
 	{
 		pCarManager = GameObject.FindGameObjectWithTag("CarManager").GetComponent<CarManager>();
 		pGCManager = GameObject.FindGameObjectWithTag("GCManager").GetComponent<GameCenterR8>();
-		// The first build always uses car 0.
-		GeneratePaintMenu(0);
+		// The first build is for the player's car, the one the garage shows first
+		// (PopulateInitialMenuCar).
+		pGCManager.iNewCar = pGCManager.mCarToUse;
+		GeneratePaintMenu(pGCManager.iNewCar);
 	}
 	
 	// Update is called once per frame

@@ -8,7 +8,8 @@ public class GetCurrentSoftCoinage : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		pGCManager = null;
-		pGCManager = GameObject.FindGameObjectWithTag("GCManager").GetComponent<GameCenterR8>();
+		GameObject GCManager = GameObject.FindGameObjectWithTag("GCManager");
+		pGCManager = GCManager ? GCManager.GetComponent<GameCenterR8>() : null;
 	}
 	
 	// Update is called once per frame
@@ -31,7 +32,8 @@ public class GetCurrentSoftCoinage : MonoBehaviour {
 		} else {
 			Debug.Log("Trying to refind GC Manager for Soft Currency...");
 			// Retried on each refresh until a GCManager object is found.
-			pGCManager = GameObject.FindGameObjectWithTag("GCManager").GetComponent<GameCenterR8>();
+			GameObject GCManager = GameObject.FindGameObjectWithTag("GCManager");
+			pGCManager = GCManager ? GCManager.GetComponent<GameCenterR8>() : null;
 		}
 	}
 }

@@ -259,9 +259,10 @@ public class GetHighScoresFromGC : MonoBehaviour {
 		// Runs once after ResetTable; children are destroyed first so rows are not stacked.
 		if(!bDoOnce)
 		{
-			foreach(Transform child in transform)
+			// Destroyed from the last child back, so removing one does not skip the next.
+			for(int i = transform.childCount - 1; i >= 0; i--)
 			{
-				DestroyImmediate(child.gameObject);
+				DestroyImmediate(transform.GetChild(i).gameObject);
 			}
 			
 

@@ -69,6 +69,14 @@ public class GetPricesForInAppPurchase : MonoBehaviour {
 		
 					SoftPriceLabel.Text  = PurchasePrice.ToString();
 					
+					// Shows and enables the buy button again once the balance covers the price.
+					GameObject BuyObject = transform.Find("BUTTON_Purchase").gameObject;
+					if(BuyObject)
+					{
+						BuyObject.GetComponent<UI_ToggleButton>().IsVisible = true;
+						BuyObject.GetComponent<UI_ToggleButton>().IsEnabled = true;
+					}
+					
 					Debug.Log(transform.gameObject.activeSelf+" "+transform.gameObject.name);
 			
 					// When one label serves both fields, it keeps the price instead of being

@@ -34,7 +34,8 @@ public class PopulateStats : MonoBehaviour
 	/// </summary>
 	void	OnEnable()
 	{
-		pGCManager = GameObject.FindGameObjectWithTag("GCManager").GetComponent<GameCenterR8>();
+		GameObject GCManager = GameObject.FindGameObjectWithTag("GCManager");
+		pGCManager = GCManager ? GCManager.GetComponent<GameCenterR8>() : null;
 		
 		if(!pGCManager)
 		{

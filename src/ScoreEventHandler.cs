@@ -22,6 +22,9 @@ public class ScoreEventHandler : MonoBehaviour
 	public static void SetName(string name)
 	{
 		Debug.Log("Setting user name to " + name);
-		ScoreEventHandler.onUserSet(name);
+		if (ScoreEventHandler.onUserSet != null)
+		{
+			ScoreEventHandler.onUserSet(name);
+		}
 	}
 }

@@ -14,7 +14,10 @@ public class SetPurchaseButtonStates : MonoBehaviour {
 		pPurchaseMan = GameObject.FindGameObjectWithTag("InAppPurchaseManager").GetComponent<InAppPurchases>();
 		
 		if(!pPurchaseMan)
+		{
 			Debug.Log("No Purchase Manager");
+			return;
+		}
 		
 		// Forces a redraw of the button images each time this screen opens, even when no purchase
 		// has happened.

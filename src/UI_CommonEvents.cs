@@ -5,7 +5,7 @@ using System.Collections;
 /// Holds a collection of actions that apply to game objects in Unity
 /// Implements ISimpleEvent
 /// </summary>
-[RequireComponent(typeof(AudioClip))]
+[RequireComponent(typeof(AudioSource))]
 public class UI_CommonEvents : MonoBehaviour, ISimpleEvent
 {
     public enum AudioPlayStyle
@@ -545,7 +545,7 @@ public class UI_CommonEvents : MonoBehaviour, ISimpleEvent
 
                         GenerateCarPaintMenu GCPScript = GameObject.FindGameObjectWithTag("CarPaintMenu").GetComponent<GenerateCarPaintMenu>();
 
-                        GCPScript.GeneratePaintMenu(0);
+                        GCPScript.GeneratePaintMenu(GCScript.iNewCar);
 
 
                         GameObject Menu_Purchase = GameObject.FindGameObjectWithTag("MENU_PURCHASE");

@@ -248,6 +248,14 @@ public class MenuTests
 		Assert.Equal(599, store.SoftCurrency);
 		Assert.Equal("Failed", Text("MAIN_UI/MENU_MSG/MENU_ADDONS/TEXT_Name"));
 		Assert.Equal(0, PlayerPrefs.GetInt("SaveAR"));
+
+		// Coins earned since: the shop shown again offers the add-on.
+		store.SoftCurrency = 2000;
+		GameObject shop = Find("MENU_Shop");
+		shop.SetActive(false);
+		shop.SetActive(true);
+		Engine.Frame();
+		Assert.True(Visible("MENU_Shop/INAPP_AUTOROUTE/BUTTON_Purchase"));
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -287,9 +295,14 @@ public class MenuTests
 		Fresh.Prefs();
 		GameCenterR8 store = MenuScenes.Menu("Garage");
 		store.SoftCurrency = 1000;
-		MenuScenes.Cars(0, 0, 0, 0);
+		store.mCarToUse = 2;
+		store.mCarsBought.Add(2);
+		CarManager cars = MenuScenes.Cars(0, 0, 0, 0);
+		// Car 0 comes in one paint only; the paint menu lists the paints of the car shown.
+		cars.mCarInfo[0].mCarPaints = new Texture[] { cars.mCarInfo[0].mCarPaints[0] };
 		MenuScenes.Garage();
 		Engine.RunFrames(2);
+		Assert.Equal("PaintButton21", Find("CarPaintMenu/Paint_02/Image_Paint").GetComponent<UI_Image>().Image.name);
 		Press("CarMenu/SHOP_Car_04/Button_Car");
 		Assert.False(Visible("CarPaintMenu/Paint_01/BUY_Container"));
 		Assert.True(Visible("CarPaintMenu/Paint_02/BUY_Container"));
@@ -297,6 +310,7 @@ public class MenuTests
 		Press("CarPaintMenu/Paint_02/BUY_Container/BUTTON_Purchase");
 		Press("MENU_PurchasePaint/BUTTON_Confirm_Paint_Buy");
 		Assert.Contains(301, store.mCarSkinsBought);
+		Assert.NotNull(Find("CarPaintMenu").transform.Find("Paint_02"));
 		Assert.Empty(Engine.Exceptions);
 	}
 

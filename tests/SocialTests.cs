@@ -43,6 +43,22 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void AScoreTableResetRebuildsItsTenRows()
+	{
+		Fresh.Prefs();
+		SceneLook.Start();
+		GetHighScoresFromGC table = SceneLook.ScoreTable();
+		Engine.RunFrames(1);
+		Assert.Equal(10, table.transform.childCount);
+
+		table.ResetTable();
+		Engine.RunFrames(1);
+		Assert.Equal(10, table.transform.childCount);
+		Assert.Equal("TestPlayer9", Text(table.transform.Find("Pos_9"), "TEXT_NAME"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void FacebookTableShowsThePostedBestAndAFriend()
 	{
 		Fresh.Prefs();

@@ -74,7 +74,8 @@ namespace UnityEngine
 		public int childCount { get { return m_Children.Count; } }
 		public int GetChildCount() { return m_Children.Count; }
 		public Transform GetChild(int index) { return m_Children[index]; }
-		public IEnumerator GetEnumerator() { return new List<Transform>(m_Children).GetEnumerator(); }
+		// As Unity's: walks the live child list by index, so a child removed during the walk makes it skip the next.
+		public IEnumerator GetEnumerator() { for (int i = 0; i < m_Children.Count; i++) yield return m_Children[i]; }
 
 		// A child by name, or a path of names separated by '/'; inactive children are found too.
 		public Transform Find(string name)
