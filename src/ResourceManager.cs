@@ -129,14 +129,17 @@ public class ResourceManager : MonoBehaviour
 					{
 						ret = bundle.Load(resource, type);
 					}
-					Debug.Log ("ResourceManager: Loaded resource '" + resource + "' (" + ret.GetType().ToString () + ") from bundle - " + bundle.name);
+					if (ret)
+					{
+						Debug.Log ("ResourceManager: Loaded resource '" + resource + "' (" + ret.GetType().ToString () + ") from bundle - " + bundle.name);
+					}
 				}
 			}
 		}
-		// The Resources fallback ignores type and loads by name only.
+		// The Resources fallback asks for the same type, when one is given.
 		if (EnableResources && ret == null)
 		{
-			ret = Resources.Load (resource);
+			ret = (type == null) ? Resources.Load (resource) : Resources.Load (resource, type);
 			if (ret)
 			{
 				Debug.Log ("ResourceManager: Loaded resource '" + resource + "' (" + ret.GetType().ToString () + ") from main resources");

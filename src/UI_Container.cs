@@ -192,13 +192,12 @@ public class UI_Container : UI_Control
         }
 
         // Now the layout is out the way, we can do proper
-        // draw calls again
+        // draw calls again; the extents are those of this draw's children.
+        xmax = ymax = 0;
         for (int i = 0; i < ValidControls.Count; i++)
         {
             UI_Control Valid = ValidControls[i];
             Valid.OnDraw(ClientOffset, Extents, GUI.color.a, bDisableMatrixOpts);
-            // xmax and ymax only grow and are never reset, so shrinking or removing children does
-            // not reduce MaxOffset or the size-to-contents result.
             xmax = Mathf.Max(xmax, Valid.ControlPlacement.xMax);
             ymax = Mathf.Max(ymax, Valid.ControlPlacement.yMax);
         }

@@ -166,6 +166,7 @@ public class UI_Control : MonoBehaviour {
                 GUI.skin = Skin;
             }
                         
+            bool StoreEnabled = GUI.enabled;
             if (UseBuiltInEnableBehaviour)
             {
                 GUI.enabled = ManagerInf.Enabled;
@@ -203,6 +204,7 @@ public class UI_Control : MonoBehaviour {
             // Restore
             GUI.matrix = cache;
             GUI.color = Store;
+            GUI.enabled = StoreEnabled;
         }
 
         // Record for query purposes
@@ -244,9 +246,8 @@ public class UI_Control : MonoBehaviour {
         e.mousePosition -= new Vector2(
             ControlPlacement.x + PositionOffsetX,
             ControlPlacement.y + PositionOffsetY);
-        // A Scale of 0 gives an infinite or NaN position here; drawing clamps Scale but input does
-        // not.
-        e.mousePosition /= Scale;
+        // Scale is clamped to a tiny positive value, as for drawing.
+        e.mousePosition /= (Scale > 0f) ? Scale : kVirtuallyZero;
 
 
         // Return any valid input

@@ -66,8 +66,8 @@ public class UI_DragImage : UI_Image, IUnitControlProvider
 
         // Results
         l = OffLeft < 0;
-        t = OffRight < 0;
-        r = OffTop < 0;
+        t = OffTop < 0;
+        r = OffRight < 0;
         b = OffBottom < 0;
     }
 

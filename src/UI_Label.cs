@@ -45,6 +45,9 @@ public class UI_Label : UI_Control
 		
 		if(textToDraw != null)
 		{
+			// A backslash in the text acts as a line break; the size is measured on the broken lines.
+			textToDraw = textToDraw.Replace('\\', '\n');
+			
 			if(AutoSize != AutoSizeMode.kNone)
 			{
 				// Vertical-only mode keeps the current width and takes the wrapped height at that
@@ -65,9 +68,6 @@ public class UI_Label : UI_Control
 				ControlPlacement.height = h;
 				ControlRect.height = h;
 			}
-			
-			// A backslash in the text acts as a line break.
-			textToDraw = textToDraw.Replace('\\', '\n');
 			
 			if(DropShadowOffset.magnitude > 0.0f)
 			{

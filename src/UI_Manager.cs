@@ -162,7 +162,10 @@ public class UI_Manager : MonoBehaviour
 				// normal camera rendering.
 				TopCamera.enabled = false;
 				TopCamera.Render();
-				TopCameraB.Render();
+				if(TopCameraB)
+				{
+					TopCameraB.Render();
+				}
 			}
 		}
 		else if(e.isMouse)

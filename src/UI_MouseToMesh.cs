@@ -52,7 +52,7 @@ public class UI_MouseToMesh : UI_Control
 					
 					// Alpha
 					float alpha = 1.0f;
-					if(g.renderer != null && g.renderer.sharedMaterial != null && g.renderer.sharedMaterial.mainTexture != null)
+					if(g.renderer != null && g.renderer.sharedMaterial != null && g.renderer.sharedMaterial.mainTexture is Texture2D)
 					{
 						Texture2D texture = (Texture2D)g.renderer.sharedMaterial.mainTexture;
 						// Texel from the hit UV; only mesh colliders give real texture

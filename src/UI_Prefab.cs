@@ -97,6 +97,11 @@ public class UI_Prefab : UI_Control, IResource
 					}
 					if(CrossFade)
 					{
+						// An instance still fading out from an earlier change goes at once.
+						if(OutPrefab)
+						{
+							UI_Manager.Instance.DestroyUIObject(OutPrefab);
+						}
 						OutPrefab = Prefab;
 						// The fade restarts at 0 while a prefab goes out; the first prefab shows at once.
 						t = OutPrefab ? 0.0f : 1.0f;

@@ -57,9 +57,15 @@ public class UiTests
 	[Fact]
 	public void MenuDrawsInDepthOrderAndAClickCallsTheHandlerByName()
 	{
-		Manager();
+		UI_Manager ui = Manager();
+		// A camera drawn over the UI; the second top camera is left unset.
+		ui.TopCamera = new GameObject("TopCamera").AddComponent<Camera>();
+		ui.RenderTopCamera = true;
 		UI_Label top = Add<UI_Label>("Top", 0, 0, 100, 20, 5);
 		top.Text = "Title";
+		UI_Label lines = Add<UI_Label>("Lines", 0, 300, 10, 10, 6);
+		lines.Text = "one\\two";
+		lines.AutoSize = UI_Label.AutoSizeMode.kBoth;
 		UI_Container panel = Add<UI_Container>("Panel", 100, 100, 300, 200, 1);
 		Add<UI_Box>("Back", 0, 0, 300, 200, 0, panel);
 		UI_Button play = Add<UI_Button>("Play", 10, 10, 80, 40, 2, panel);
@@ -68,7 +74,8 @@ public class UiTests
 		play.OnClickFunction = "LoadScene";
 		play.Tag = "Garage";
 		Engine.Frame();
-		Assert.Equal(new[] { "Box \"\" (100,100,300,200)", "DrawTexture play (110,110,80,40)", "Label \"Title\" (0,0,100,20)" }, Drawn());
+		Assert.Equal(new[] { "Box \"\" (100,100,300,200)", "DrawTexture play (110,110,80,40)", "Label \"Title\" (0,0,100,20)",
+			"Label \"one\\ntwo\" (0,300,24,32)" }, Drawn());
 
 		Click(150, 130);
 		Assert.Equal("Garage", Application.loadedLevelName);
@@ -144,6 +151,18 @@ public class UiTests
 		Engine.RunSeconds(0.6f);
 		Assert.Equal("DrawTexture red-bundled (0,0,40,40)", Drawn()[0]);
 		Assert.Equal(2, Drawn().Length);
+
+		// A sound by name: the bundle's asset of that name is a picture, so the sound comes from Resources.
+		bundle.Register("beep", Tex("beep"));
+		Resources.Register("beep", new AudioClip("beep", 1f));
+		UI_Button play = Add<UI_Button>("Play", 0, 200, 100, 50);
+		UI_Actions sound = Beside<UI_Actions>(play);
+		sound.SoundResource = "beep";
+		play.OnClickHandler = sound;
+		play.OnClickFunction = "PlaySound";
+		Engine.Frame();
+		Click(50, 225);
+		Assert.Equal("beep", play.GetComponent<AudioSource>().clip.name);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -251,11 +270,16 @@ public class UiTests
 	{
 		Manager();
 		UI_Container panel = Add<UI_Container>("Panel", 0, 0, 300, 50);
-		Button("Off", 0, 0, 0, panel).IsEnabled = false;
+		UI_Button off = Button("Off", 0, 0, 0, panel);
+		off.IsEnabled = false;
+		off.UseBuiltInEnableBehaviour = true;
 		Button("Hidden", 100, 0, 0, panel).gameObject.SetActive(false);
 		Button("Root", 0, 100).IsEnabled = false;
+		Button("After", 0, 200, 1);
 		Engine.Frame();
 		Assert.DoesNotContain(Drawn(), d => d.Contains("Hidden"));
+		// Only the control with the built-in enable behaviour draws disabled.
+		Assert.Equal(new[] { "DrawTexture Off (0,0,100,50) disabled", "DrawTexture Root (0,100,100,50)", "DrawTexture After (0,200,100,50)" }, Drawn());
 
 		Click(50, 25);
 		Click(150, 25);
@@ -376,6 +400,13 @@ public class UiTests
 		Assert.Equal(2, Drawn().Count(d => d.Contains(" color (1,1,1,0.")));
 		Engine.RunSeconds(0.4f);
 		Assert.StartsWith("Label \"Panel B\" (0,0,100,20)", Assert.Single(Drawn()));
+
+		// A change during a fade: the panel still fading out goes at once.
+		panel.Resource = "Panel_A";
+		Engine.RunSeconds(0.2f);
+		panel.Resource = "Panel_B";
+		Engine.RunSeconds(0.6f);
+		Assert.StartsWith("Label \"Panel B\" (0,0,100,20)", Assert.Single(Drawn()));
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -447,6 +478,13 @@ public class UiTests
 		pages.Force();
 		Engine.RunSeconds(0.5f);
 		Assert.Equal(new[] { true, false }, new[] { hint.LeftHint, hint.RightHint }.Select(h => h.GetComponent<UI_Control>().IsVisible));
+
+		// With the second page gone, back on the first there is nowhere left to scroll.
+		second.gameObject.SetActive(false);
+		pages.LockTarget.x = 0;
+		pages.Force();
+		Engine.RunSeconds(0.5f);
+		Assert.Equal(new[] { false, false }, new[] { hint.LeftHint, hint.RightHint }.Select(h => h.GetComponent<UI_Control>().IsVisible));
 		Assert.Empty(Engine.Exceptions);
 	}
 
