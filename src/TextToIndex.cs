@@ -18,14 +18,12 @@ public class TextToIndex : MonoBehaviour
 		// text length keep their index.
 		for (int i = 0; i < this.IndexControls.Length; i++)
 		{
-			UI_ScrollControl uI_ScrollControl = this.IndexControls[i];
+			UI_ScrollControl control = this.IndexControls[i];
 			if (i < text.Length)
 			{
-				if (uI_ScrollControl != null)
+				if (control != null)
 				{
-					char c = text[i];
-					int num = int.Parse(c.ToString());
-					uI_ScrollControl.Index = num;
+					control.Index = int.Parse(text[i].ToString());
 				}
 			}
 		}

@@ -35,22 +35,22 @@ public class UI_ScrollControl : MonoBehaviour
 
 	private void Update()
 	{
-		Vector2 vector;
+		Vector2 target;
 		if (this.Direction == UI_ScrollControl.Directions.kHorizontal)
 		{
 			// The target offset is Index steps of LockAmount along the scroll axis. Index 3 with
 			// LockAmount 100 gives -300.
-			vector = new Vector2((float)this.Index * -this.Container.LockAmount, this.Container.CurrentOffset.y);
+			target = new Vector2(this.Index * -this.Container.LockAmount, this.Container.CurrentOffset.y);
 		}
 		else
 		{
-			vector = new Vector2(this.Container.CurrentOffset.x, (float)this.Index * -this.Container.LockAmount);
+			target = new Vector2(this.Container.CurrentOffset.x, this.Index * -this.Container.LockAmount);
 		}
 		// Lerp step toward the target, scaled by its own magnitude clamped to MinSpeed..MaxSpeed.
 		// With both at 1, the step is used unchanged.
-		Vector2 vector2 = Vector2.Lerp(this.Container.CurrentOffset, vector, Time.deltaTime * this.Speed) - this.Container.CurrentOffset;
-		float magnitude = vector2.magnitude;
+		Vector2 step = Vector2.Lerp(this.Container.CurrentOffset, target, Time.deltaTime * this.Speed) - this.Container.CurrentOffset;
+		float magnitude = step.magnitude;
 		magnitude = Mathf.Clamp(magnitude, this.MinSpeed, this.MaxSpeed);
-		this.Container.CurrentOffset += vector2 * magnitude;
+		this.Container.CurrentOffset += step * magnitude;
 	}
 }
