@@ -74,7 +74,7 @@ public class UI_Image : UI_Control, IResource
 			if(AutoSize)
 			{
 				  // Image height of zero gives an infinite or NaN aspect here.
-				  float aspect = (float)Image.width / (float)Image.height;
+				  float aspect = (float)Image.width / Image.height;
 				switch(AutoSizeMode)
 				{
 					case AutoSizeModes.Both:
@@ -124,11 +124,11 @@ public class UI_Image : UI_Control, IResource
 				int imageW = Image.width / GridX;
 				int imageH = Image.height / GridY;
 				
-				float offsetX	=	(float)localI / (float)GridX;
-				float offsetY	=	(float)localJ / (float)GridY;
+				float offsetX	=	(float)localI / GridX;
+				float offsetY	=	(float)localJ / GridY;
 				
-				float gridW	=	(float)imageW / (float)Image.width;
-				float gridH	=	(float)imageH / (float)Image.height; 
+				float gridW	=	(float)imageW / Image.width;
+				float gridH	=	(float)imageH / Image.height; 
 				
 				Rect coord = new Rect(offsetX, offsetY, gridW, gridH);
 				

@@ -111,7 +111,7 @@ public class UI_Prefab : UI_Control, IResource
 						UI_Manager.Instance.DestroyUIObject(Prefab);
 					}
 					// A fresh instance per change; the loaded asset itself is never modified.
-					Prefab = (GameObject)Instantiate(((GameObject)o));
+					Prefab = (GameObject)Instantiate(o);
 					if(CreateAsChild)
 					{
 						Prefab.transform.parent = transform;
