@@ -9,7 +9,7 @@ public class LayoutUtil
     /// </summary>
     public static void ApplyAnchor(ref float x, ref float y, float w, float h, LayoutAnchor anchor, bool invert)
     {
-        float sz = invert ? -1f : 1f;
+        float sign = invert ? -1f : 1f;
 
         // Left and Upper anchors add nothing. MiddleRight on a 100x40 box adds 100 to x and 20 to
         // y.
@@ -18,13 +18,13 @@ public class LayoutUtil
             case LayoutAnchor.UpperCenter:
             case LayoutAnchor.MiddleCenter:
             case LayoutAnchor.LowerCenter:
-                x += (w / 2f) * sz;
+                x += (w / 2f) * sign;
                 break;
 
             case LayoutAnchor.UpperRight:
             case LayoutAnchor.MiddleRight:
             case LayoutAnchor.LowerRight:
-                x += (w) * sz;
+                x += (w) * sign;
                 break;
         }
 
@@ -33,13 +33,13 @@ public class LayoutUtil
             case LayoutAnchor.MiddleLeft:
             case LayoutAnchor.MiddleCenter:
             case LayoutAnchor.MiddleRight:
-                y += (h / 2f) * sz;
+                y += (h / 2f) * sign;
                 break;
 
             case LayoutAnchor.LowerLeft:
             case LayoutAnchor.LowerCenter:
             case LayoutAnchor.LowerRight:
-                y += (h) * sz;
+                y += (h) * sign;
                 break;
         }
     }

@@ -61,8 +61,8 @@ public class UI_Container : UI_Control
         // container.
         for (int i = 0; i < gameObject.transform.childCount; i++)
         {
-            GameObject When = gameObject.transform.GetChild(i).gameObject;
-            Component[] Children = When.GetComponents(typeof(Component));
+            GameObject ChildObject = gameObject.transform.GetChild(i).gameObject;
+            Component[] Children = ChildObject.GetComponents(typeof(Component));
             foreach (Component Child in Children)
             {
                 UI_Control Valid = Child as UI_Control;
@@ -103,8 +103,8 @@ public class UI_Container : UI_Control
         // for update
         for (int i = 0; i < gameObject.transform.childCount; i++)
         {
-            GameObject When = gameObject.transform.GetChild(i).gameObject;
-            Component[] Children = When.GetComponents(typeof(Component));         
+            GameObject ChildObject = gameObject.transform.GetChild(i).gameObject;
+            Component[] Children = ChildObject.GetComponents(typeof(Component));         
             foreach (Component Child in Children)
             {
                 UI_Control Valid = Child as UI_Control;
@@ -156,8 +156,8 @@ public class UI_Container : UI_Control
         List<UI_Control> ValidControls = new List<UI_Control>();
         for (int i = 0; i < gameObject.transform.childCount; i++)
         {
-            GameObject When = gameObject.transform.GetChild(i).gameObject;
-            Component[] Children = When.GetComponents(typeof(Component));
+            GameObject ChildObject = gameObject.transform.GetChild(i).gameObject;
+            Component[] Children = ChildObject.GetComponents(typeof(Component));
             foreach (Component Child in Children)
             {
                 UI_Control Valid = Child as UI_Control;
@@ -227,8 +227,8 @@ public class UI_Container : UI_Control
     {
         for (int i = 0; i < gameObject.transform.childCount; i++)
         {
-            GameObject When = gameObject.transform.GetChild(i).gameObject;
-            Component[] Children = When.GetComponents(typeof(Component));          
+            GameObject ChildObject = gameObject.transform.GetChild(i).gameObject;
+            Component[] Children = ChildObject.GetComponents(typeof(Component));          
             foreach (Component Child in Children)
             {
                 UI_Control Valid = Child as UI_Control;

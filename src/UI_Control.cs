@@ -359,8 +359,8 @@ public class UI_Control : MonoBehaviour {
         StackEnabled = IsEnabled && enabled && gameObject.activeSelf;
         for (int i = 0; i < gameObject.transform.GetChildCount(); i++)
         {
-            GameObject When = gameObject.transform.GetChild(i).gameObject;
-            Component[] Children = When.GetComponents(typeof(Component));            
+            GameObject ChildObject = gameObject.transform.GetChild(i).gameObject;
+            Component[] Children = ChildObject.GetComponents(typeof(Component));            
             foreach (Component Child in Children)
             {
                 UI_Control Valid = Child as UI_Control;

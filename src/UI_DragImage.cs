@@ -45,23 +45,23 @@ public class UI_DragImage : UI_Image, IUnitControlProvider
         // Bounds are local, starting at 0,0, because the placement is relative to the parent.
         Rect Area = (DragArea == null) ? new Rect(0, 0, Screen.width, Screen.height) :
                                          new Rect(0, 0, DragArea.ControlPlacement.width, DragArea.ControlPlacement.height);
-        Rect With = ControlPlacement;
+        Rect Placement = ControlPlacement;
 
-        float OffLeft = With.xMin - Area.xMin;
-        float OffRight = Area.xMax - With.xMax;
-        float OffTop = With.yMin - Area.yMin;
-        float OffBottom = Area.yMax - With.yMax;
+        float OffLeft = Placement.xMin - Area.xMin;
+        float OffRight = Area.xMax - Placement.xMax;
+        float OffTop = Placement.yMin - Area.yMin;
+        float OffBottom = Area.yMax - Placement.yMax;
         
         // Clamp
-        float ClampLeft = With.xMin;
-        float ClampTop = With.yMin;
+        float ClampLeft = Placement.xMin;
+        float ClampTop = Placement.yMin;
         // Pushes the image back inside on each side; if it is larger than the area the two
         // corrections meet and the right or bottom edge wins.
         ClampLeft += (OffLeft < 0f) ? Mathf.Abs(OffLeft) : 0f;
         ClampLeft += (OffRight < 0f) ? OffRight : 0f;
         ClampTop += (OffTop < 0f) ? Mathf.Abs(OffTop) : 0f;
         ClampTop += (OffBottom < 0f) ? OffBottom : 0f;
-        ControlPlacement = new Rect(ClampLeft, ClampTop, With.width, With.height);
+        ControlPlacement = new Rect(ClampLeft, ClampTop, Placement.width, Placement.height);
         
 
         // Results
