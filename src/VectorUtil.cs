@@ -8,11 +8,10 @@ public class VectorUtil
 	public static void Rotate(ref Vector2 v, float angle)
 	{
 		angle = 0.017453292f * angle;
-		float x;
-		float num = Mathf.Cos(angle);
-		float num2 = Mathf.Sin(angle);
-		x = v.x * num - v.y * num2;
-		v.y = v.x * num2 + v.y * num;
+		float cos = Mathf.Cos(angle);
+		float sin = Mathf.Sin(angle);
+		float x = v.x * cos - v.y * sin;
+		v.y = v.x * sin + v.y * cos;
 		v.x = x;
 	}
 
@@ -36,36 +35,35 @@ public class VectorUtil
 	{
 		VectorUtil.Normalise(ref v0);
 		VectorUtil.Normalise(ref v1);
-		float num = VectorUtil.DotProduct(v0, v1);
+		float dot = VectorUtil.DotProduct(v0, v1);
 		// Clamping keeps rounding past ±1 from turning Acos into NaN. The result lies in 0..180.
 		if (limit)
 		{
-			if (num > 1f)
+			if (dot > 1f)
 			{
-				num = 1f;
+				dot = 1f;
 			}
-			if (num < -1f)
+			if (dot < -1f)
 			{
-				num = -1f;
+				dot = -1f;
 			}
 		}
-		float result = 57.29578f * Mathf.Acos(num);
-		return result;
+		return 57.29578f * Mathf.Acos(dot);
 	}
 
 	public static float AngleBetweenSigned(Vector2 v0, Vector2 v1)
 	{
-		float num = VectorUtil.AngleBetween(v0, v1, true);
-		Vector2 v2 = new Vector2(v0.x, v0.y);
+		float angle = VectorUtil.AngleBetween(v0, v1, true);
+		Vector2 rotated = new Vector2(v0.x, v0.y);
 		// If v0 turned clockwise by the angle doesn't land within 1 degree of v1, then v1 was
 		// counterclockwise and the sign flips. For v0 (1,0) and v1 (0,1) this gives -90. Angles
 		// under 0.5 degrees always come back positive.
-		VectorUtil.Rotate(ref v2, -num);
-		float num2 = VectorUtil.AngleBetween(v2, v1, true);
-		if (num2 >= 1f)
+		VectorUtil.Rotate(ref rotated, -angle);
+		float miss = VectorUtil.AngleBetween(rotated, v1, true);
+		if (miss >= 1f)
 		{
-			num = -num;
+			angle = -angle;
 		}
-		return num;
+		return angle;
 	}
 }
