@@ -20,27 +20,27 @@ public class BonusPoints : MonoBehaviour
 
 	private void Start()
 	{
-		GameCenterR8 component = GameObject.FindGameObjectWithTag("GCManager").GetComponent<GameCenterR8>();
-		this.BonusBest = component.iHighestBonusLevel;
-		int num = -1;
+		GameCenterR8 gameCenter = GameObject.FindGameObjectWithTag("GCManager").GetComponent<GameCenterR8>();
+		this.BonusBest = gameCenter.iHighestBonusLevel;
+		int tier = -1;
 		// Takes the last tier whose threshold the score strictly exceeds. BonusCoins is indexed by
 		// the same tier.
 		for (int i = 0; i < this.BonusLevels.Length; i++)
 		{
-			if (component.CurrentScore > this.BonusLevels[i])
+			if (gameCenter.CurrentScore > this.BonusLevels[i])
 			{
-				num = i;
+				tier = i;
 			}
 		}
 		// Pays only for a tier above the best already reached. A BonusBest of -1 lets any tier
 		// through.
-		if (num > this.BonusBest)
+		if (tier > this.BonusBest)
 		{
-			this.mBonusScore = component.CurrentScore;
-			this.mBonusValue = this.BonusCoins[num];
-			component.iBonusCoins = this.mBonusValue;
-			component.iBonusLevel = this.BonusLevels[num];
-			component.iHighestBonusLevel = num;
+			this.mBonusScore = gameCenter.CurrentScore;
+			this.mBonusValue = this.BonusCoins[tier];
+			gameCenter.iBonusCoins = this.mBonusValue;
+			gameCenter.iBonusLevel = this.BonusLevels[tier];
+			gameCenter.iHighestBonusLevel = tier;
 			this.pButtonAction.SwitchGameObjectOn = this.pBonusMenu;
 		}
 	}

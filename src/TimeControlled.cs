@@ -25,8 +25,8 @@ public class TimeControlled : MonoBehaviour
 		{
 			Debug.Log("WARNING! TimeControlled - No target objects?");
 		}
-		GameObject gameObject = GameObject.Find("AM2PM");
-		this.mEnv = ((gameObject != null) ? ((Environment)gameObject.GetComponent(typeof(Environment))) : null);
+		GameObject am2pm = GameObject.Find("AM2PM");
+		this.mEnv = ((am2pm != null) ? ((Environment)am2pm.GetComponent(typeof(Environment))) : null);
 		if (this.mEnv == null)
 		{
 			Debug.Log("WARNING! TimeControlled - Can't find AM2PM obj/Environment component?");
@@ -52,21 +52,19 @@ public class TimeControlled : MonoBehaviour
 			return;
 		}
 		TimeSpan timeOfDay = this.mEnv.TimeOfDay;
-		bool flag = timeOfDay >= this.FromTs;
-		flag &= (timeOfDay <= this.ToTs);
-		bool flag2 = flag ? this.ActiveState : (!this.ActiveState);
-		flag2 ^= this.mInvertState;
-		GameObject[] targets = this.Targets;
-		for (int i = 0; i < targets.Length; i++)
+		bool inWindow = timeOfDay >= this.FromTs;
+		inWindow &= (timeOfDay <= this.ToTs);
+		bool active = inWindow ? this.ActiveState : (!this.ActiveState);
+		active ^= this.mInvertState;
+		foreach (GameObject target in this.Targets)
 		{
-			GameObject gameObject = targets[i];
 			// SetActive is called only when the state changes, not every frame.
-			if (gameObject.activeSelf != flag2)
+			if (target.activeSelf != active)
 			{
-				gameObject.SetActive(flag2);
-				if (gameObject.particleEmitter != null)
+				target.SetActive(active);
+				if (target.particleEmitter != null)
 				{
-					gameObject.particleEmitter.emit = flag2;
+					target.particleEmitter.emit = active;
 				}
 			}
 		}
