@@ -48,21 +48,19 @@ public class RacerCamera : MonoBehaviour
 
 	private IUnitControlProvider mViewController;
 
-	private Vector3 tv = default(Vector3);
+	private Vector3 mDragPosition = default(Vector3);
 
-	private Quaternion tq = default(Quaternion);
+	private Quaternion mDragRotation = default(Quaternion);
 
 	private void Start()
 	{
 		// Snapshot of the inspector values so Reset can restore them later.
 		this.mStartCamera = this.CurrentCamera;
 		this.mStartAngle = this.Angle;
-		UI_Control[] fixedAdjusters = this.FixedAdjusters;
-		for (int i = 0; i < fixedAdjusters.Length; i++)
+		foreach (UI_Control adjuster in this.FixedAdjusters)
 		{
-			UI_Control uI_Control = fixedAdjusters[i];
 			// The preset-stepping controls are shown only in Fixed style.
-			uI_Control.IsVisible = (this.CameraStyle == RacerCamera.CameraStyles.Fixed);
+			adjuster.IsVisible = (this.CameraStyle == RacerCamera.CameraStyles.Fixed);
 		}
 		if (this.ViewController != null)
 		{
@@ -97,8 +95,8 @@ public class RacerCamera : MonoBehaviour
 	{
 		this.mDragging = true;
 		this.mStartDrag = true;
-		this.tv = base.transform.position;
-		this.tq = base.transform.rotation;
+		this.mDragPosition = base.transform.position;
+		this.mDragRotation = base.transform.rotation;
 	}
 
 	public void StopDrag()
@@ -133,15 +131,14 @@ public class RacerCamera : MonoBehaviour
 			float value = this.mViewController.Value;
 			// Lerps from CameraMin to CameraMax. With the defaults, a value of 0.5 gives (530 +
 			// (430 - 530) * 0.5, 170 + (554 - 170) * 0.5) = (480, 362).
-			Vector2 vector = this.CameraMin + (this.CameraMax - this.CameraMin) * value;
-			this.CameraLocation = vector;
+			this.CameraLocation = this.CameraMin + (this.CameraMax - this.CameraMin) * value;
 		}
 		if (this.mDragging)
 		{
 			// Restores the pose from StartDrag, so that when this is the main camera the ray below
 			// is cast from a fixed pose rather than one that turns under the finger.
-			base.transform.position = this.tv;
-			base.transform.rotation = this.tq;
+			base.transform.position = this.mDragPosition;
+			base.transform.rotation = this.mDragRotation;
 			Plane plane = new Plane(Vector3.up, default(Vector3));
 			if (Input.touchCount > 1)
 			{
@@ -164,13 +161,13 @@ public class RacerCamera : MonoBehaviour
 			}
 		}
 		// Adds the change since the last frame. A drag from 30 to 40 degrees on the ground plane
-		// lowers Angle by 10. Line 157 makes the delta zero while not dragging.
+		// lowers Angle by 10. Setting mDragStartAngle to mPlaneAngle below makes the delta zero
+		// while not dragging.
 		this.Angle += this.mDragStartAngle - this.mPlaneAngle;
 		this.mDragStartAngle = this.mPlaneAngle;
 		// CameraLocation.x is the orbit radius and .y is the height, swung about the Y axis by
 		// Angle.
-		Vector3 position = Quaternion.Euler(0f, this.Angle, 0f) * new Vector3(this.CameraLocation.x, this.CameraLocation.y, 0f);
-		base.transform.position = position;
+		base.transform.position = Quaternion.Euler(0f, this.Angle, 0f) * new Vector3(this.CameraLocation.x, this.CameraLocation.y, 0f);
 		base.transform.LookAt(new Vector3(0f, this.TargetYOffset, 0f), Vector3.up);
 	}
 }

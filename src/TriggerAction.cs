@@ -48,19 +48,19 @@ public class TriggerAction : MonoBehaviour
 		}
 		if (this.Prefab != null && !this.mActive)
 		{
-			GameObject gameObject = GameObject.Find("BoardOthers");
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(this.Prefab, base.transform.position, default(Quaternion));
-			gameObject2.transform.parent = gameObject.transform;
+			GameObject boardOthers = GameObject.Find("BoardOthers");
+			GameObject spawned = (GameObject)UnityEngine.Object.Instantiate(this.Prefab, base.transform.position, default(Quaternion));
+			spawned.transform.parent = boardOthers.transform;
 			// The "(Clone)" suffix is stripped so the spawned object's name matches the prefab's
 			// name.
-			gameObject2.name = gameObject2.name.Replace("(Clone)", string.Empty);
+			spawned.name = spawned.name.Replace("(Clone)", string.Empty);
 			if (this.PrefabLife > 0f)
 			{
-				base.StartCoroutine(this.RemovePrefab(this.PrefabLife, gameObject2));
+				base.StartCoroutine(this.RemovePrefab(this.PrefabLife, spawned));
 			}
 		}
-		GameObject x = GameObject.Find("Board");
-		RacerBoard racerBoard = (!(x != null)) ? null : (x.GetComponent(typeof(RacerBoard)) as RacerBoard);
+		GameObject board = GameObject.Find("Board");
+		RacerBoard racerBoard = (board != null) ? (board.GetComponent(typeof(RacerBoard)) as RacerBoard) : null;
 		if (racerBoard && !this.mActive)
 		{
 			if (this.TriggerPickup)
@@ -97,11 +97,11 @@ public class TriggerAction : MonoBehaviour
 				// Soft currency is never granted in the Tutorial scene.
 				if (Application.loadedLevelName != "Tutorial")
 				{
-					GameObject gameObject3 = GameObject.FindGameObjectWithTag("GCManager");
-					GameCenterR8 gameCenterR = (!(gameObject3 != null)) ? null : gameObject3.GetComponent<GameCenterR8>();
-					if (gameCenterR != null)
+					GameObject gcManager = GameObject.FindGameObjectWithTag("GCManager");
+					GameCenterR8 gameCenter = (gcManager != null) ? gcManager.GetComponent<GameCenterR8>() : null;
+					if (gameCenter != null)
 					{
-						gameCenterR.SoftCurrency += this.SoftCurrency;
+						gameCenter.SoftCurrency += this.SoftCurrency;
 					}
 				}
 			}
@@ -132,6 +132,5 @@ public class TriggerAction : MonoBehaviour
 		{
 			UnityEngine.Object.DestroyObject(obj);
 		}
-		yield break;
 	}
 }
