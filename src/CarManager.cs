@@ -21,8 +21,8 @@ public class CarManager : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		GameObject gameObject = GameObject.FindGameObjectWithTag("CarManager");
-		if (gameObject != base.gameObject)
+		GameObject carManagerObject = GameObject.FindGameObjectWithTag("CarManager");
+		if (carManagerObject != base.gameObject)
 		{
 			UnityEngine.Object.DestroyImmediate(base.gameObject);
 		}
@@ -32,10 +32,10 @@ public class CarManager : MonoBehaviour
 			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
 			if (this.pGCManager == null)
 			{
-				GameObject gameObject2 = GameObject.FindGameObjectWithTag("GCManager");
-				if (gameObject2)
+				GameObject gcManagerObject = GameObject.FindGameObjectWithTag("GCManager");
+				if (gcManagerObject)
 				{
-					this.pGCManager = gameObject2.GetComponent<GameCenterR8>();
+					this.pGCManager = gcManagerObject.GetComponent<GameCenterR8>();
 					if (this.pGCManager)
 					{
 						// Until the saved data has loaded, CarToUse and CarSkinToUse keep their
