@@ -41,23 +41,23 @@ public class GenerateCarMenu : MonoBehaviour {
 		// entries.
 		for (int i = 0; i < pCarManager.mCarData.Length; i++)
 		{
-			int goobie = i+1;
+			int rowNumber = i+1;
 			GameObject ShopChild = Instantiate(CarMenuPrefab) as GameObject;
-			string num = "0";
+			string paddedNumber = "0";
 
 			if (ShopChild)
 			{
 				// Pads to two digits: car 3 becomes "03" and car 12 stays "12". From 100 on, names
 				// get three digits.
-				if (goobie < 10)
-					num = num+goobie.ToString();
+				if (rowNumber < 10)
+					paddedNumber = paddedNumber+rowNumber.ToString();
 				else
-					num = goobie.ToString();
+					paddedNumber = rowNumber.ToString();
 
 				// Rows sit 155 units apart, so index 2 is placed at y = 310.
 				ShopChild.GetComponent<UI_Container>().ControlPlacement.y = i * 155;
 
-				ShopChild.name = "SHOP_Car_"+num;
+				ShopChild.name = "SHOP_Car_"+paddedNumber;
 
 				ShopChild.transform.Find("TEXT_Name").GetComponent<UI_Label>().Text = pCarManager.mCarInfo[i].CarName;
 				ShopChild.transform.Find("Button_Car").GetComponent<UI_TouchArea>().NormalImage = pCarManager.mCarInfo[i].CarPicture;
@@ -107,19 +107,19 @@ public class GenerateCarMenu : MonoBehaviour {
 	void ClearTable()
 	{
 		Debug.Log("Destroying Parent Root => "+name+" Count => "+transform.childCount.ToString());
-		int enu = transform.childCount;
+		int rowCount = transform.childCount;
 
 		// Names are counted 1 to childCount, matching MakeButtons' numbering. Every child is
 		// expected to be a shop row.
-		for (int d = 1; d < enu+1; d++)
+		for (int d = 1; d < rowCount+1; d++)
 		{
-			string num = "0";
+			string paddedNumber = "0";
 			if (d < 10)
-				num = num + d.ToString();
+				paddedNumber = paddedNumber + d.ToString();
 			else
-				num = d.ToString();
+				paddedNumber = d.ToString();
 
-			string strName = "SHOP_Car_"+num;
+			string strName = "SHOP_Car_"+paddedNumber;
 			GameObject numChild = transform.Find(strName).gameObject;
 			
 			if (numChild)
@@ -135,18 +135,18 @@ public class GenerateCarMenu : MonoBehaviour {
 
 	public void ChangeSelectedIcon()
 	{
-		int enu = transform.childCount;
+		int rowCount = transform.childCount;
 		
-		for (int d = 0; d < enu; d++)
+		for (int d = 0; d < rowCount; d++)
 		{
-			int goobie = d+1;
-			string num = "0";
-			if (goobie < 10)
-				num = num + goobie.ToString();
+			int rowNumber = d+1;
+			string paddedNumber = "0";
+			if (rowNumber < 10)
+				paddedNumber = paddedNumber + rowNumber.ToString();
 			else
-				num = goobie.ToString();
+				paddedNumber = rowNumber.ToString();
 			
-			string strName = "SHOP_Car_"+num;
+			string strName = "SHOP_Car_"+paddedNumber;
 			GameObject numChild = transform.Find(strName).gameObject;
 			
 			if (numChild)

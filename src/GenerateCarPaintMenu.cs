@@ -72,20 +72,20 @@ public class GenerateCarPaintMenu : MonoBehaviour {
 	{
 		for (int i = 0; i < pCarManager.mCarPaints.Length; i++)
 		{
-			int goobie = i+1;
+			int rowNumber = i+1;
 			GameObject ShopChild = Instantiate(PaintMenuPrefab) as GameObject;
-			string num = "0";
+			string paddedNumber = "0";
 			
 			if (ShopChild)
 			{
-				if (goobie < 10)
-					num = num+goobie.ToString();
+				if (rowNumber < 10)
+					paddedNumber = paddedNumber+rowNumber.ToString();
 				else
-					num = goobie.ToString();
+					paddedNumber = rowNumber.ToString();
 
 				ShopChild.GetComponent<UI_Container>().ControlPlacement.y = i * 155;
-				ShopChild.name = "Paint_"+num;
-				ShopChild.transform.Find("TEXT_Name").GetComponent<UI_Label>().Text = "Paint "+num;
+				ShopChild.name = "Paint_"+paddedNumber;
+				ShopChild.transform.Find("TEXT_Name").GetComponent<UI_Label>().Text = "Paint "+paddedNumber;
 				// The row count comes from carID's paints, but images and prices come from
 				// iNewCar. The two line up only when they are the same car.
 				ShopChild.transform.Find("Image_Paint").GetComponent<UI_Image>().Image = pCarManager.mCarInfo[pGCManager.iNewCar].mCarPaintMenuButtons[i];
@@ -134,18 +134,18 @@ public class GenerateCarPaintMenu : MonoBehaviour {
 
 	public void ChangeSelectedIcon()
 	{
-		int enu = transform.childCount;
+		int rowCount = transform.childCount;
 		
-		for (int d = 0; d < enu; d++)
+		for (int d = 0; d < rowCount; d++)
 		{
-			int goobie = d+1;
-			string num = "0";
-			if (goobie < 10)
-				num = num + goobie.ToString();
+			int rowNumber = d+1;
+			string paddedNumber = "0";
+			if (rowNumber < 10)
+				paddedNumber = paddedNumber + rowNumber.ToString();
 			else
-				num = goobie.ToString();
+				paddedNumber = rowNumber.ToString();
 			
-			string strName = "Paint_"+num;
+			string strName = "Paint_"+paddedNumber;
 			GameObject numChild = transform.Find(strName).gameObject;
 			
 			if (numChild)
@@ -168,17 +168,17 @@ public class GenerateCarPaintMenu : MonoBehaviour {
 	
 	void ClearTable()
 	{
-		int enu = transform.childCount;
+		int rowCount = transform.childCount;
 
-		for (int d = 1; d < enu+1; d++)
+		for (int d = 1; d < rowCount+1; d++)
 		{
-			string num = "0";
+			string paddedNumber = "0";
 			if (d < 10)
-				num = num + d.ToString();
+				paddedNumber = paddedNumber + d.ToString();
 			else
-				num = d.ToString();
+				paddedNumber = d.ToString();
 			
-			string strName = "Paint_"+num;
+			string strName = "Paint_"+paddedNumber;
 			GameObject numChild = transform.Find(strName).gameObject;
 			
 			if (numChild)

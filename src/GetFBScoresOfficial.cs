@@ -53,7 +53,7 @@ public class GetFBScoresOfficial : MonoBehaviour {
 			int placement = 1;
 			if (pFBOfficial.scores != null)
 			{
-				int num = 0;
+				int entryCount = 0;
 				foreach (object obj in pFBOfficial.scores) 
 				{
 					// Each entry must be a dictionary holding "score" and a "user" dictionary with
@@ -65,10 +65,10 @@ public class GetFBScoresOfficial : MonoBehaviour {
 					
 					string Score = entry["score"].ToString();
 					
-					num++;
+					entryCount++;
 					
 					GameObject ShopChild = Instantiate(HiScorePrefabFB) as GameObject;
-					string num_1 = "0";
+					string paddedNumber = "0";
 					if (ShopChild)
 					{
 						ShopChild.transform.Find("TEXT_NAME").GetComponent<UI_Label>().Text = Name;
@@ -87,16 +87,16 @@ public class GetFBScoresOfficial : MonoBehaviour {
 						}
 
 						if (placement < 10)
-							num_1 = num_1+placement.ToString();
+							paddedNumber = paddedNumber+placement.ToString();
 						else
-							num_1 = placement.ToString();
+							paddedNumber = placement.ToString();
 						
 						// Rows sit 80 units apart: position 1 at y = 0, position 3 at y = 160.
 						ShopChild.GetComponent<UI_Container>().ControlPlacement.y = (placement-1) * 80;
 						
 						// Pos_01, Pos_02 and so on match the names ClearTable searches for.
-						ShopChild.name = "Pos_"+num_1;
-						ShopChild.transform.Find("TEXT_POS").GetComponent<UI_Label>().Text = num_1;
+						ShopChild.name = "Pos_"+paddedNumber;
+						ShopChild.transform.Find("TEXT_POS").GetComponent<UI_Label>().Text = paddedNumber;
 						
 						ShopChild.transform.parent = transform;
 					}
@@ -112,17 +112,17 @@ public class GetFBScoresOfficial : MonoBehaviour {
 		Debug.Log("Destroying Parent Root => "+name+" Count => "+transform.childCount.ToString());
 		// The extra one lets the 1-based loop reach childCount: three children give names Pos_01
 		// to Pos_03.
-		int enu = transform.childCount + 1;
+		int end = transform.childCount + 1;
 		
-		for (int d = 1; d < enu; d++)
+		for (int d = 1; d < end; d++)
 		{
-			string num = "0";
+			string paddedNumber = "0";
 			if (d < 10)
-				num = num + d.ToString();
+				paddedNumber = paddedNumber + d.ToString();
 			else
-				num = d.ToString();
+				paddedNumber = d.ToString();
 			
-			string strName = "Pos_"+num;
+			string strName = "Pos_"+paddedNumber;
 			Debug.Log("Searching for ... "+strName);
 			GameObject numChild = transform.Find(strName).gameObject;
 			
