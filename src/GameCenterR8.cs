@@ -359,16 +359,16 @@ public class GameCenterR8 : MonoBehaviour {
         TotalRepairs			= PlayerPrefs.GetInt("TotalRepairs",0);
         BlocksForBonus			= PlayerPrefs.GetInt("BonBlocks",0);
 	
-        FB_UseFB = Convert.ToBoolean( PlayerPrefs.GetInt("FBUseOK",(int)0));
-        FB_LoggedIn = Convert.ToBoolean( PlayerPrefs.GetInt("FBLoggedIn",(int)0));
-        GameCompleted =	Convert.ToBoolean( PlayerPrefs.GetInt("GameCompleted",(int)0));
+        FB_UseFB = Convert.ToBoolean( PlayerPrefs.GetInt("FBUseOK",0));
+        FB_LoggedIn = Convert.ToBoolean( PlayerPrefs.GetInt("FBLoggedIn",0));
+        GameCompleted =	Convert.ToBoolean( PlayerPrefs.GetInt("GameCompleted",0));
 		
         mCarToUse = PlayerPrefs.GetInt("CarToUse",0);
         mCarSkinToUse = PlayerPrefs.GetInt("CarSkinToUse",0);
 
         nCarsBought = PlayerPrefs.GetInt("CarsBought",1);
         nSkinsBought = PlayerPrefs.GetInt("CarSkinsBought",1);
-        mTutorialDone = Convert.ToBoolean( PlayerPrefs.GetInt("TutorialDone",(int)0));
+        mTutorialDone = Convert.ToBoolean( PlayerPrefs.GetInt("TutorialDone",0));
 
         mInitalLoad = Convert.ToBoolean(PlayerPrefs.GetInt("InitialLoad",1));
 		

@@ -286,7 +286,7 @@ public class GetHighScoresFromGC : MonoBehaviour {
 					GenericHiScore.transform.Find("TEXT_POS").GetComponent<UI_Label>().Text = z.ToString();
 									
 					// Rows are laid out 80 units apart: row 3 sits at y = 240.
-					GenericHiScore.GetComponent<UI_Container>().ControlPlacement.y =(float)(z*80);
+					GenericHiScore.GetComponent<UI_Container>().ControlPlacement.y =z*80;
 
 					// These names are "Pos_0".."Pos_9", not the zero-padded form ClearTable
 					// searches for.

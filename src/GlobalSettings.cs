@@ -20,8 +20,8 @@ public class GlobalSettings : MonoBehaviour {
 		Debug.Log("Settings Script is Active...Attempting load...");
 		// Saved values override the field defaults; with no saved key the current field value (50
 		// unless set in the Inspector) is kept.
-		fSFXVolume		= (float)PlayerPrefs.GetFloat("Setting_SFXVolume", fSFXVolume);
-		fMusicVolume	= (float)PlayerPrefs.GetFloat("Setting_MusicVolume", fMusicVolume);
+		fSFXVolume		= PlayerPrefs.GetFloat("Setting_SFXVolume", fSFXVolume);
+		fMusicVolume	= PlayerPrefs.GetFloat("Setting_MusicVolume", fMusicVolume);
 		
 		Debug.Log("Values from preferences are...");
 		Debug.Log("SFX Vol    <- "+fSFXVolume.ToString());
@@ -59,9 +59,9 @@ public class GlobalSettings : MonoBehaviour {
 		
 		// Slider value is scaled back to 0-100 every frame, so 0.75 gives 75.
 		if(pSFXVolumeSlider)
-			fSFXVolume 		= (float)pSFXVolumeSlider.Value * 100f;
+			fSFXVolume 		= pSFXVolumeSlider.Value * 100f;
 		if(pMusicVolumeSlider)
-			fMusicVolume	= (float)pMusicVolumeSlider.Value * 100f;
+			fMusicVolume	= pMusicVolumeSlider.Value * 100f;
 		
 		bSaveFlag = true;
 	}
