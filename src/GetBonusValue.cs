@@ -8,9 +8,7 @@ public class GetBonusValue : MonoBehaviour {
 	{
 		GameCenterR8 pGCManager = GameObject.FindGameObjectWithTag("GCManager").GetComponent<GameCenterR8>();
 
-		string pText = string.Format("REACHING {0} SCORE, YOU'RE AWARDED {1} RACER 8 COINS", pGCManager.iBonusLevel, pGCManager.iBonusCoins);
-
-		pBonusText.Text = pText;
+		pBonusText.Text = string.Format("REACHING {0} SCORE, YOU'RE AWARDED {1} RACER 8 COINS", pGCManager.iBonusLevel, pGCManager.iBonusCoins);
 
 		// Every new instance of this component adds the coins and saves again.
 		pGCManager.SoftCurrency = pGCManager.SoftCurrency + pGCManager.iBonusCoins;

@@ -26,9 +26,7 @@ public class GetCurrentSoftCoinage : MonoBehaviour {
 	public void UpdateSoftCurrencyValue() {
 		if(pGCManager) {
 			// Clamped to 0 to 9999, so the label shows at most four digits and never a minus sign.
-			int _softCurrency = Mathf.Clamp(pGCManager.SoftCurrency, 0, 9999);
-		
-			CurrencyLabel.Text = _softCurrency.ToString();
+			CurrencyLabel.Text = Mathf.Clamp(pGCManager.SoftCurrency, 0, 9999).ToString();
 		} else {
 			Debug.Log("Trying to refind GC Manager for Soft Currency...");
 			// Retried on each refresh until a GCManager object is found.
