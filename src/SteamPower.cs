@@ -43,9 +43,9 @@ public class SteamPower : MonoBehaviour {
 
     public void PostScore ( int score )
     {
-        int[] Guid = { 0 };
+        int[] ScoreDetails = { 0 };
 
-        SteamAPICall_t SteamAPICall = SteamUserStats.UploadLeaderboardScore(m_SteamLeaderboard, ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate, score, Guid, 0);
+        SteamAPICall_t SteamAPICall = SteamUserStats.UploadLeaderboardScore(m_SteamLeaderboard, ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate, score, ScoreDetails, 0);
         LeaderboardScoreUploaded.Set(SteamAPICall);
         Debug.Log("UploadLeaderboardScore(" + score + ", ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate, " + score + ", ScoreDetails, 0) - " + SteamAPICall);
     }
@@ -205,8 +205,8 @@ public class SteamPower : MonoBehaviour {
         {
             LeaderboardEntry_t LeaderBoardEntry;
    
-            int Guid;
-            SteamUserStats.GetDownloadedLeaderboardEntry(m_SteamLeaderboardEntries, i, out LeaderBoardEntry, out Guid, 3);
+            int ScoreDetails;
+            SteamUserStats.GetDownloadedLeaderboardEntry(m_SteamLeaderboardEntries, i, out LeaderBoardEntry, out ScoreDetails, 3);
 
             Score._Rank = LeaderBoardEntry.m_nGlobalRank;
             Score._Score = LeaderBoardEntry.m_nScore;
