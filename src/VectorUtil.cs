@@ -7,7 +7,7 @@ public class VectorUtil
 	/// </summary>
 	public static void Rotate(ref Vector2 v, float angle)
 	{
-		angle = 0.017453292f * angle;
+		angle = Mathf.Deg2Rad * angle;
 		float cos = Mathf.Cos(angle);
 		float sin = Mathf.Sin(angle);
 		float x = v.x * cos - v.y * sin;
@@ -48,7 +48,7 @@ public class VectorUtil
 				dot = -1f;
 			}
 		}
-		return 57.29578f * Mathf.Acos(dot);
+		return Mathf.Rad2Deg * Mathf.Acos(dot);
 	}
 
 	public static float AngleBetweenSigned(Vector2 v0, Vector2 v1)
